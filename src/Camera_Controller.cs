@@ -56,6 +56,7 @@ public class Camera_Controller : MonoBehaviour {
         MoveHorizontal = Input.GetAxis("Horizontal");
         MoveVertical = Input.GetAxis("Vertical");
         MoveDepth = Input.GetAxis("Mouse ScrollWheel");
+        CtrlCommand = Input.GetAxis("Ctrl");
 
         // Closest distance the pan may bring the camera to a surface. It shrinks with depth in the
         // tree: Level 1 gives 2, Level 4 gives 0.5, and deeper levels stay at the 0.5 floor.
@@ -368,6 +369,7 @@ public class Camera_Controller : MonoBehaviour {
         if (Vars.AdminMode) {
             PINControlCanvas.SetActive(true);
             LeftPanelCanvas.SetActive(false);
+            LeftPanelCanvas.GetComponent<UI_TabController>().ChangeBoneSelectionOption();
         }
         else {
             PINControlCanvas.SetActive(false);
@@ -380,11 +382,11 @@ public class Camera_Controller : MonoBehaviour {
             UI_TabController Tab = LeftPanelCanvas.GetComponent<UI_TabController>();
             Tab.ChangePinTextDisplayOption();
             Tab.ChangeBoneSelectionOption();
+        }
 
-            GameObject UI_Main_Canvas = GameObject.Find("UI_Main_Canvas");
-            if (UI_Main_Canvas != null) {
-                PinTextController = UI_Main_Canvas.GetComponent<UI_PinTextController>();
-            }
+        GameObject UI_Main_Canvas = GameObject.Find("UI_Main_Canvas");
+        if (UI_Main_Canvas != null) {
+            PinTextController = UI_Main_Canvas.GetComponent<UI_PinTextController>();
         }
 
         // The opening camera sits 6 radii along +x from the displayed part. The first ChangeCamPos
@@ -395,10 +397,10 @@ public class Camera_Controller : MonoBehaviour {
 
         RotateDirectionLabels();
 
-        // These texts are chosen by the same Languages.English test used for textBoxInf in
+        // English shows the English names and Turkish the Latin ones, as textBoxInf does in
         // LateUpdate.
-        GameObject.Find("TextBoxInf").GetComponent<Text>().text = (Vars.Language == Languages.English) ? Vars.CurrAnimal.LatineName : Vars.CurrAnimal.EngName;
-        GameObject.Find("TextCompBone").GetComponent<Text>().text = (Vars.Language == Languages.English) ? Vars.CurrCompAnimal.LatineName : Vars.CurrCompAnimal.EngName;
+        GameObject.Find("TextBoxInf").GetComponent<Text>().text = (Vars.Language == Languages.English) ? Vars.CurrAnimal.EngName : Vars.CurrAnimal.LatineName;
+        GameObject.Find("TextCompBone").GetComponent<Text>().text = (Vars.Language == Languages.English) ? Vars.CurrCompAnimal.EngName : Vars.CurrCompAnimal.LatineName;
         if (Vars.Language == Languages.English) {
             DropDownLanguage.value = 0;
         }
@@ -465,7 +467,7 @@ public class Camera_Controller : MonoBehaviour {
                     // When a touch lands on empty space, the header shows the animal name and all
                     // sub-bone selections are cleared.
                     if (!Physics.Raycast(MyRay, out ClosestPointHit)) {
-                        textBoxInf.text = (Vars.Language == Languages.English) ? Vars.CurrAnimal.LatineName : Vars.CurrAnimal.EngName;
+                        textBoxInf.text = (Vars.Language == Languages.English) ? Vars.CurrAnimal.EngName : Vars.CurrAnimal.LatineName;
                         Vars.DispPart.DeSelectAllSubBones();
                     }
                     CameraRotationUsingTouch();

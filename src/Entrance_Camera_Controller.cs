@@ -85,7 +85,7 @@ public class Entrance_Camera_Controller : MonoBehaviour
 
     string Player_Type = "";
 
-    string APILoginUrl = "https://api.vetos.example/v1/Login";
+    public string APILoginUrl = "https://api.vetos.example/v1/Login";
 
     bool ShowMainEntrance;
 
@@ -448,6 +448,7 @@ public class Entrance_Camera_Controller : MonoBehaviour
 
     public void DownloadNewVersion()
     {
+        Application.OpenURL(Vars.RetData.NewVersionUrl);
     }
 
     public void ClearLicenceCheck()

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using static General_Definitions;
+using General_Definitions;
 
 /// <summary>
 /// Per-bone hover, selection and double-click navigation. One instance sits on each bone object of
@@ -121,7 +121,7 @@ public class Object_Controller : MonoBehaviour {
                 return;
             }
         } //Admin Mode bitiş
-        else if (General_Definitions.Vars.PlayMode == General_Definitions.PlayModes.AnimationMode) {
+        else if (General_Definitions.Vars.PlayMode == General_Definitions.PlayModes.DisplayMode) {
 
             // A touch acts only as the finger lifts. Tapping the selected bone again clears it,
             // and tapping another bone moves the selection.
@@ -186,7 +186,7 @@ public class Object_Controller : MonoBehaviour {
 
             DeSelectOperations();
 
-            if (General_Definitions.Vars.SelectionType == SelectionTypes.Continuous) {
+            if (General_Definitions.Vars.SelectionType == SelectionTypes.Hierarchical_Selection) {
                 // Going down needs a bone deeper than the displayed level. Going up is blocked at
                 // level 1.
                 if (DoubleClickType == 0 && ThisBone.Level > General_Definitions.Vars.DisplayLevel) //What to do when doubleclicked
@@ -243,13 +243,13 @@ public class Object_Controller : MonoBehaviour {
     public void SelectionOperations(General_Definitions.ClsBoneInf Bone) {
         Debug.Log(ThisBone.LatineName + " için seçim Yapıldı");
 
-        if (General_Definitions.Vars.SelectionType == SelectionTypes.Continuous) {
+        if (General_Definitions.Vars.SelectionType == SelectionTypes.Hierarchical_Selection) {
             // An empty ToolTipText marks the group as not yet highlighted, which stops repeated
             // hover frames from highlighting it again.
             if (General_Definitions.Vars.ToolTipText == "") {
                 SelectCurrentLevelBones();
 
-                if (General_Definitions.Vars.Language == Languages.Latine)
+                if (General_Definitions.Vars.Language == Languages.Turkish)
                     General_Definitions.Vars.ToolTipText =
                       CurLevelParentBone.LatineName;
                 else if (General_Definitions.Vars.Language == Languages.English)
@@ -292,7 +292,7 @@ public class Object_Controller : MonoBehaviour {
         } else {
             //Eğer Gövde veya sub bonelar var ise rengi değişecek yoksa değişmeyecek
             if (General_Definitions.Vars.DispPart.BoneType
-                            == General_Definitions.BoneTypes.BodyOrGroup)
+                            == General_Definitions.BoneTypes.GroupOfBone)
             {
                 ThisBone.SetToShineColor();
                 if (ThisBone.ComparedBone != null && General_Definitions.Vars.ShowRightPanel) {
@@ -306,7 +306,7 @@ public class Object_Controller : MonoBehaviour {
                     }
                 }
 
-                if (General_Definitions.Vars.Language == Languages.Latine)
+                if (General_Definitions.Vars.Language == Languages.Turkish)
                     General_Definitions.Vars.ToolTipText =
                     ThisBone.LatineName;
                 else if (General_Definitions.Vars.Language == Languages.English)
@@ -351,13 +351,13 @@ public class Object_Controller : MonoBehaviour {
     /// </summary>
     public void DeSelectOperations() {
         General_Definitions.Vars.ToolTipText = "";
-        if (General_Definitions.Vars.Language == Languages.Latine)
+        if (General_Definitions.Vars.Language == Languages.Turkish)
             textBoxInf.text = General_Definitions.Vars.CurrAnimal.LatineName;
         else
             textBoxInf.text = General_Definitions.Vars.CurrAnimal.EngName;
 
 
-        if (General_Definitions.Vars.PlayMode == General_Definitions.PlayModes.AnimationMode)
+        if (General_Definitions.Vars.PlayMode == General_Definitions.PlayModes.DisplayMode)
             General_Definitions.Vars.DispPart.DeSelectAllSubBones();
     }
 
@@ -470,7 +470,7 @@ public class Object_Controller : MonoBehaviour {
             }
         }
 
-        if (General_Definitions.Vars.Language == Languages.Latine)
+        if (General_Definitions.Vars.Language == Languages.Turkish)
             General_Definitions.Vars.ToolTipText =
             CurLevelParentBone.LatineName;
         else if (General_Definitions.Vars.Language == Languages.English)

@@ -44,7 +44,7 @@ public class UI_TabController : MonoBehaviour {
 
         // In Turkish mode the animal labels show the Latin name. Any language other than the two
         // handled here leaves all labels unchanged.
-        if (Vars.Language == Languages.Türkçe)
+        if (Vars.Language == Languages.Turkish)
         {
             ButtonShowTabBoneLabel.text = "İskelet";
             ButtonShowTabOptionsLabel.text = "Seçenekler";

@@ -76,7 +76,7 @@ public class UI_TreeViewButtonController : MonoBehaviour
             }
             // A compared bone is shown only when its type matches: a single bone for a single
             // bone, or a group for a group.
-            if(CurBone.ComparedBone != null && CurBone.ComparedBone.BoneType == BoneTypes.BoneGroup)
+            if(CurBone.ComparedBone != null && CurBone.ComparedBone.BoneType == BoneTypes.GroupOfBone)
             {
                 for (int i = 0; i < CurBone.ComparedBone.SubBones.Length; i++)
                 {

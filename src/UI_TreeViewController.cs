@@ -39,7 +39,7 @@ public class UI_TreeViewController : MonoBehaviour
             // Every button is hidden and every group toggle is cleared first. After this, only the
             // selected path and the children of each node on it are visible.
             bone.TreeViewButton.gameObject.SetActive(false);
-            if (bone.BoneType == BoneTypes.BoneGroup)
+            if (bone.BoneType == BoneTypes.GroupOfBone)
             {
                 bone.TreeViewButton.isOn = false;
             }
@@ -60,7 +60,7 @@ public class UI_TreeViewController : MonoBehaviour
 
             // FindBone must resolve every prefix, because SelectedBone is used straight after
             // without a null check.
-            CamController.FindBone(ParentChildText, ref SelectedBone);
+            CamController.FindBone(ParentChildText, ref SelectedBone, false);
 
             Toggle toggle = SelectedBone.TreeViewButton;
             toggle.gameObject.SetActive(true);
@@ -72,7 +72,7 @@ public class UI_TreeViewController : MonoBehaviour
             }
         }
 
-        if (Vars.Language == Languages.Türkçe)
+        if (Vars.Language == Languages.Turkish)
         {
             TextBoxBoneShortDesc.text = CurBone.LatineName;
             TextBoxBoneLongDesc.text = CurBone.LatineLongDesc;
@@ -98,7 +98,7 @@ public class UI_TreeViewController : MonoBehaviour
             return;
 
         Toggle TreeViewItemToggle;        
-        if (CurBone.BoneType == BoneTypes.BoneGroup)
+        if (CurBone.BoneType == BoneTypes.GroupOfBone)
         {
             // The prefab is picked by bone level, so each array needs an entry for every level
             // that occurs.
@@ -128,7 +128,7 @@ public class UI_TreeViewController : MonoBehaviour
         foreach (ClsBoneInf Bone in Vars.Bones)
         {
             // Turkish mode shows the Latin names in the tree.
-            if (Vars.Language == Languages.Türkçe) // Latine
+            if (Vars.Language == Languages.Turkish) // Latine
             {
                 Bone.TreeViewButton.GetComponentInChildren<Text>().text = Bone.LatineName;
             }
@@ -143,7 +143,7 @@ public class UI_TreeViewController : MonoBehaviour
     public void AddTreeViewButton(ClsBoneInf CurBone)
     {
         Toggle TreeViewItemToggle;
-        if (CurBone.BoneType == BoneTypes.BoneGroup)
+        if (CurBone.BoneType == BoneTypes.GroupOfBone)
         {
             TreeViewItemToggle = Instantiate(BoneGroupButton[CurBone.Level]) as Toggle;
         }
@@ -153,7 +153,7 @@ public class UI_TreeViewController : MonoBehaviour
         }
 
         TreeViewItemToggle.name = "Btn_" + CurBone.Code;
-        if (Vars.Language == Languages.Türkçe)
+        if (Vars.Language == Languages.Turkish)
         {
             TreeViewItemToggle.GetComponentInChildren<Text>().text = CurBone.LatineName;
         }
@@ -183,7 +183,7 @@ public class UI_TreeViewController : MonoBehaviour
         foreach (ClsBoneInf bone in Vars.Bones)
         {
             bone.TreeViewButton.gameObject.SetActive(false);
-            if (bone.BoneType == BoneTypes.BoneGroup)
+            if (bone.BoneType == BoneTypes.GroupOfBone)
             {
                 bone.TreeViewButton.isOn = false;
             }
@@ -192,7 +192,7 @@ public class UI_TreeViewController : MonoBehaviour
         string BoneName = "";
         foreach (ClsBoneInf bone in Vars.Bones)
         {
-            if (Vars.Language == Languages.Türkçe)
+            if (Vars.Language == Languages.Turkish)
                 BoneName = bone.LatineName;
             else if (Vars.Language == Languages.English)
                 BoneName = bone.EngName;

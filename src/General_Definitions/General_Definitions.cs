@@ -13,7 +13,7 @@ namespace General_Definitions
     [Serializable]
     public class LicenceInformation
     {
-        public string DravovioClientID = "";
+        public string VetosClientID = "";
     }
 
     [Serializable]
