@@ -195,7 +195,8 @@ namespace Example
                     spots.Add(go.transform.TransformPoint(Vector3.Lerp(bounds.center, corner, 0.8f)));
                 }
             }
-            bool solid = go.GetComponent<Collider>() != null;
+            Collider collider = go.GetComponent<Collider>();
+            bool solid = collider != null && collider.enabled;
             foreach (Vector3 spot in spots)
             {
                 foreach (Camera camera in Host.Cameras)

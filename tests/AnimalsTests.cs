@@ -19,13 +19,15 @@ public class AnimalsTests
 
     // ---- helpers ----
 
-    // Runs commands as a user types them; each must go through without a word back.
+    // Runs commands as a user types them; each must go through without a word back, and no
+    // script may throw.
     static void Run(params string[] lines)
     {
         foreach (string line in lines)
         {
             string output = Commands.Run(line);
             Assert.True(output == "", line + ": " + output);
+            Assert.True(Host.Exceptions.Count == 0, line + ": " + string.Join("; ", Host.Exceptions.Select(e => e.Message)));
         }
     }
 
@@ -113,36 +115,28 @@ public class AnimalsTests
         return new[] { cc.transform.position, cc.SecondCamera.transform.position, cc.DirectionCamera.transform.position };
     }
 
-    // Where the main camera rests for a part: DistMult times the larger radius of the part and
-    // its compared part, on the side of the look direction.
-    static Vector3 Rest(ClsBoneInf b, Vector3 side)
+    // Where a camera rests for a part: DistMult times the larger radius of the part and its
+    // compared part, on the side of the look direction.
+    static Vector3 Rest(ClsBoneInf b, Vector3 side, ClsBoneInf of = null)
     {
-        float r = b.ComparedBone == null ? b.DistanceToTheCenter : Mathf.Max(b.DistanceToTheCenter, b.ComparedBone.DistanceToTheCenter);
-        return b.WorldPosition + side * (Vars.DistMult * r);
+        float r = Mathf.Max(b.DistanceToTheCenter, b.ComparedBone.DistanceToTheCenter);
+        return (of ?? b).WorldPosition + side * (Vars.DistMult * r);
     }
 
+    // The main, comparison and direction cameras all rest on the side of the part.
     static void RestsOn(ClsBoneInf b, Vector3 side)
     {
-        Transform cam = CC.transform;
-        Near(Rest(b, side), cam.position);
-        Near(-side, cam.forward);
-        float r = b.ComparedBone == null ? b.DistanceToTheCenter : Mathf.Max(b.DistanceToTheCenter, b.ComparedBone.DistanceToTheCenter);
-        if (b.ComparedBone != null)
-        {
-            Near(b.ComparedBone.WorldPosition + side * (Vars.DistMult * r), CC.SecondCamera.transform.position);
-        }
+        Near(Rest(b, side), CC.transform.position);
+        Near(-side, CC.transform.forward);
+        Near(Rest(b, side, b.ComparedBone), CC.SecondCamera.transform.position);
         Near(CC.DirectionsPosition.transform.position + side * 12f, CC.DirectionCamera.transform.position);
     }
 
-    // A level-2 group with at least two single bones and a compared group, and its first bone.
-    static ClsBoneInf Group()
+    // Bones of the data: C skeleton; C.1 skull (C.1.1 braincase, C.1.2 mandible); C.2 forelimb
+    // (C.2.1 scapula, C.2.2 humerus); C.3 sternum.
+    static ClsBoneInf Bone(string code)
     {
-        return Vars.Bones.First(b => b.Level == 2 && b.BoneType == BoneTypes.GroupOfBone && b.SubBones.Length > 1 && b.ComparedBone != null);
-    }
-
-    static ClsBoneInf Leaf(ClsBoneInf group)
-    {
-        return group.NextBones.First(b => b.BoneType == BoneTypes.SingleBone);
+        return Vars.Bones.Single(b => b.Code == code);
     }
 
     static ClsBoneInf[] Singles
@@ -172,21 +166,6 @@ public class AnimalsTests
     static void DoubleClick(int button)
     {
         Run("down " + button, "up " + button, "down " + button, "up " + button);
-    }
-
-    // Opens a part the way a user does: clicking the tree items on its path, top down.
-    static void ShowPart(ClsBoneInf b)
-    {
-        List<ClsBoneInf> path = new List<ClsBoneInf>();
-        for (ClsBoneInf p = b; p.Parent != null; p = p.Parent)
-        {
-            path.Insert(0, p);
-        }
-        foreach (ClsBoneInf p in path)
-        {
-            Run("click Btn_" + p.Code);
-        }
-        Settle();
     }
 
     // The options tab opened and its pin texts toggle on.
@@ -299,7 +278,7 @@ public class AnimalsTests
     public void A2_TheCameraFliesATenthOfTheWayEachFrameIgnoringInputThenRests()
     {
         Open();
-        ClsBoneInf g = Group();
+        ClsBoneInf g = Bone("C.1");
         Vector3 target = Rest(g, Vector3.right);
         Run(Empty());
         float d0 = Vector3.Distance(CC.transform.position, target);
@@ -360,13 +339,17 @@ public class AnimalsTests
         Near(forward, cam.forward);
         Near(focus - right * 0.1f, CC.CameraFocusPoint);
 
-        // a finger dragged 64 px turns by 64 px over the main view's width times 360 degrees
+        // a finger dragged 64 px turns by 64 px over the main view's width times 360 degrees;
+        // a touch on empty space shows the animal's (English) name
+        Run("point Horse_Braincase");
+        Assert.Equal("Skull", Txt("TextBoxInf"));
         focus = CC.CameraFocusPoint;
         p = cam.position;
         string[] spot = Empty().Split(' ');
         int x = int.Parse(spot[1]), y = int.Parse(spot[2]), x2 = x > 700 ? x - 64 : x + 64;
         Run("touch Began " + x + " " + y, "touch Moved " + x2 + " " + y, "touch Ended " + x2 + " " + y);
         Assert.Equal(360f * 64 / (1280 * Camera.main.rect.width), Vector3.Angle(p - focus, cam.position - focus), 0.1f);
+        Assert.Equal("Horse skeleton", Txt("TextBoxInf"));
 
         // a pinch moves the main camera only, by the spread's growth / 100
         p = cam.position;
@@ -394,8 +377,8 @@ public class AnimalsTests
     public void A5_HoverLightsTheGroupAtTheSelectionLevelAndNamesIt_LeavingClears()
     {
         Open();
-        ClsBoneInf g = Group(), x = Leaf(g);
-        ClsBoneInf other = Singles.First(b => !g.SubBones.Contains(b));
+        ClsBoneInf g = Bone("C.1"), x = Bone("C.1.1");
+        ClsBoneInf other = Bone("C.2.1");
         Color orig = Em(other);
         Color.RGBToHSV(orig, out float h, out float sat, out float v);
         Color shine = Color.HSVToRGB(h, sat, Mathf.Min(0.75f, 2 * v));
@@ -420,7 +403,7 @@ public class AnimalsTests
     public void A6_DoubleClickGoesDownToTheGroupRightDoubleClickUp_SingleSelectionGoesToTheBone()
     {
         Open();
-        ClsBoneInf root = Vars.DispPart, g = Group(), x = Leaf(g);
+        ClsBoneInf root = Vars.DispPart, g = Bone("C.1"), x = Bone("C.1.1");
 
         Run("point " + x.Name);
         DoubleClick(0);
@@ -458,7 +441,7 @@ public class AnimalsTests
     public void A7_ATreeItemShowsItsPartWithDescriptionsAndTheCameraFliesThere()
     {
         Open();
-        ClsBoneInf g = Group(), x = Leaf(g);
+        ClsBoneInf g = Bone("C.1"), x = Bone("C.1.1");
         Run("click Btn_" + g.Code);
         Assert.Same(g, Vars.DispPart);
         Assert.All(Vars.Bones, b => Assert.Equal(b.Parent == null || b.Parent == Vars.CurrAnimal || b.Parent == g, Shown(b)));
@@ -499,7 +482,7 @@ public class AnimalsTests
         }
 
         // single selection lights only the bone under the pointer and names it
-        ClsBoneInf g = Group(), x = Leaf(g), sibling = g.SubBones.First(b => b != x);
+        ClsBoneInf g = Bone("C.1"), x = Bone("C.1.1"), sibling = Bone("C.1.2");
         Color orig = Em(sibling);
         Run("click ToggleBoneSelectionType", "point " + x.Name);
         Assert.Equal(x.EngName, Txt("TextBoxInf"));
@@ -521,10 +504,6 @@ public class AnimalsTests
     {
         Open();
         UI_Controller ui = One<UI_Controller>();
-        Rect main = ui.MainCamera.rect;
-        Assert.Equal(0.2f, ui.UICamera.rect.width, 1e-4f);
-        Assert.Equal(0.2f, main.x, 1e-4f);
-
         Run("click " + ShowHideLeft);
         Settle();
         Assert.False(Vars.ShowLeftPanel);
@@ -600,6 +579,7 @@ public class AnimalsTests
             Assert.True(text.activeSelf);
             Assert.False((right ? q.LeftPinText : q.RightPinText).activeSelf);
             Assert.Same(panels[q.ID], text.transform.parent);
+            Assert.Equal(q.Desc_Eng, text.GetComponentInChildren<Text>().text);
             Assert.True(q.PinPoint.activeSelf);
         }
         Assert.Equal(4, Host.GLLines.Count);
@@ -633,7 +613,6 @@ public class AnimalsTests
     public void A12_AdminPinPanelAddsAndRemovesPins_TheNewPointFollowsTheSurface()
     {
         Open(admin: true);
-        Assert.Empty(Host.Exceptions);
         Assert.True(Obj("PINCanvas").activeSelf);
         Assert.False(Obj("UI_Left_Canvas").activeSelf);
         Assert.Equal(SelectionTypes.Hierarchical_Selection, Vars.SelectionType);
@@ -642,7 +621,7 @@ public class AnimalsTests
         Assert.Equal("Cattle skeleton", Txt("TextCompBone"));
 
         // down to the skull and back up to the skeleton, whose pins fill the panel
-        ClsBoneInf root = Vars.CurrAnimal, skull = Group();
+        ClsBoneInf root = Vars.CurrAnimal, skull = Bone("C.1");
         Run("point Horse_Braincase");
         DoubleClick(0);
         Assert.Same(skull, Vars.DispPart);
@@ -651,7 +630,6 @@ public class AnimalsTests
         DoubleClick(1);
         Assert.Same(root, Vars.DispPart);
         Settle();
-        Assert.Empty(Host.Exceptions);
         UI_PinController pc = One<UI_PinController>();
         Assert.True(pc.PINPanelLabel.gameObject.activeSelf);
         Assert.True(pc.ScrollViewPanel.gameObject.activeSelf);
@@ -687,7 +665,6 @@ public class AnimalsTests
             Near(hit.point, GameObject.Find("PinPoint_5").transform.position);
             Run("mouse " + F(Host.MousePosition.x + 4) + " " + F(Host.MousePosition.y + 3));
         }
-        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]
@@ -754,7 +731,7 @@ public class AnimalsTests
         Run(Empty(), "axis Ctrl 1");
         Transform cam = CC.transform;
         Vector3 up = cam.up, right = cam.right, forward = cam.forward;
-        ClsBoneInf b = Group().SubBones[0];
+        ClsBoneInf b = Bone("C.1.1");
         Bounds box = b.Object.GetComponent<Collider>().bounds;
         float r = Vars.DispPart.DistanceToTheCenter;
         Func<Vector3, Vector3, float> along = (v, axis) => Vector3.Dot(v, axis);

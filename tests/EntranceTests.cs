@@ -31,6 +31,7 @@ public class EntranceTests
         {
             Vars.RetData = TestScene.Data();
             Vars.FirstEntrance = true;
+            // As the start's CheckDemo (LoadLicence) leaves it; requests behind the check read it.
             Vars.LicenceInf = new LicenceInformation { VetosClientID = "test-device" };
         }
         Host.LoadScene("Entrance");
