@@ -347,6 +347,10 @@ namespace Example
                     screen.AppendLine("dropdown " + go.name + ": " + dropdown.captionText.text);
                 }
             }
+            if (Host.Cursor != null)
+            {
+                screen.AppendLine("cursor " + Host.Cursor.name);
+            }
             foreach (var label in Host.GUILabels)
             {
                 screen.AppendLine("label at (" + label.Rect.x.ToString("F0") + ", " + label.Rect.y.ToString("F0") + "): " + Quote(label.Text));
@@ -382,6 +386,14 @@ namespace Example
             if (graphic != null)
             {
                 look += ", colour " + graphic.color;
+                if (graphic.BuiltVertices.Count >= 4)
+                {
+                    look += ", first quad's vertex colours";
+                    for (int i = 0; i < 4; i++)
+                    {
+                        look += " " + (Color)graphic.BuiltVertices[i].color;
+                    }
+                }
             }
             InputField input = go.GetComponent<InputField>();
             Text text = go.GetComponentInChildren<Text>();

@@ -19,6 +19,7 @@ namespace Example
             c.AnimalButtons = new GameObject[4];
             c.CurrentAnimalText = new Text[4];
             Texture2D hand = new Texture2D(32, 32);
+            hand.name = "HandCursor";
             for (int i = 0; i < 4; i++)
             {
                 GameObject animal = MakeBox(animals[i], null, -Vector3.one, Vector3.one, true);

@@ -10,9 +10,6 @@ namespace UnityEngine
 {
     public class Object
     {
-        private static int nextId;
-
-        private readonly int id = ++nextId;
         private string objectName = "";
         internal bool destroyed;
 
@@ -27,11 +24,6 @@ namespace UnityEngine
         internal virtual bool Alive
         {
             get { return !destroyed; }
-        }
-
-        public int GetInstanceID()
-        {
-            return id;
         }
 
         public override string ToString()
@@ -182,23 +174,11 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
             AddComponent(typeof(Transform));
             Host.AddToScene(this);
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
         }
 
         public Transform transform
@@ -277,11 +257,6 @@ namespace UnityEngine
             }
         }
 
-        internal void AddTransform(Transform t)
-        {
-            components.Insert(0, t);
-        }
-
         public T GetComponent<T>()
         {
             foreach (Component c in components)
@@ -292,18 +267,6 @@ namespace UnityEngine
                 }
             }
             return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-            {
-                if (type.IsInstanceOfType(c))
-                {
-                    return c;
-                }
-            }
-            return null;
         }
 
         public T[] GetComponents<T>()
@@ -424,12 +387,6 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get { return go.tag; }
-            set { go.tag = value; }
-        }
-
         internal override bool Alive
         {
             get { return !destroyed && go != null && !go.destroyed; }
@@ -438,11 +395,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return go.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return go.GetComponent(type);
         }
 
         public T[] GetComponents<T>()
@@ -503,11 +455,6 @@ namespace UnityEngine
                     c.Done = true;
                 }
             }
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

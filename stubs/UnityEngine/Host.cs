@@ -187,8 +187,6 @@ namespace UnityEngine
             Input.KeysDown = nextKeys;
             Input.ButtonsDown = nextDown;
             Input.ButtonsUp = nextUp;
-            Input.ButtonsHeld.UnionWith(nextDown);
-            Input.ButtonsHeld.ExceptWith(nextUp);
             Input.Touches = nextTouches;
             nextKeys = new HashSet<KeyCode>();
             nextDown = new HashSet<int>();

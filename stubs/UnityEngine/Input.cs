@@ -10,7 +10,6 @@ namespace UnityEngine
         internal static HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
         internal static HashSet<int> ButtonsDown = new HashSet<int>();
         internal static HashSet<int> ButtonsUp = new HashSet<int>();
-        internal static readonly HashSet<int> ButtonsHeld = new HashSet<int>();
         internal static Touch[] Touches = new Touch[0];
         internal static Vector3 MousePosition;
 
@@ -39,11 +38,6 @@ namespace UnityEngine
             return ButtonsUp.Contains(button);
         }
 
-        public static bool GetMouseButton(int button)
-        {
-            return ButtonsHeld.Contains(button);
-        }
-
         public static int touchCount
         {
             get { return Touches.Length; }
@@ -60,7 +54,6 @@ namespace UnityEngine
             KeysDown.Clear();
             ButtonsDown.Clear();
             ButtonsUp.Clear();
-            ButtonsHeld.Clear();
             Touches = new Touch[0];
             MousePosition = Vector3.zero;
         }
@@ -170,8 +163,7 @@ namespace UnityEngine
 
     public enum CursorMode
     {
-        Auto,
-        ForceSoftware
+        Auto
     }
 
     public static class Cursor

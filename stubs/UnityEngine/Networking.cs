@@ -7,7 +7,6 @@ using System.IO;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
-using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
@@ -40,10 +39,9 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
     }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         private static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
 
@@ -58,8 +56,6 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
 
         public long responseCode { get; private set; }
-
-        public string error { get; private set; }
 
         public UnityWebRequest(string url, string method)
         {
@@ -76,7 +72,6 @@ namespace UnityEngine.Networking
         {
             Exchange();
             UnityWebRequestAsyncOperation operation = new UnityWebRequestAsyncOperation();
-            operation.webRequest = this;
             operation.Finish();
             return operation;
         }
@@ -84,7 +79,6 @@ namespace UnityEngine.Networking
         private void Exchange()
         {
             responseCode = 0;
-            error = null;
             try
             {
                 HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), url);
@@ -118,23 +112,12 @@ namespace UnityEngine.Networking
                     {
                         downloadHandler.data = body.ToArray();
                     }
-                    if (responseCode >= 400)
-                    {
-                        error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
-                    }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 responseCode = 0;
-                error = e is TaskCanceledException ? "Request timeout" : e.Message;
             }
-        }
-
-        public void Dispose()
-        {
-            uploadHandler = null;
-            downloadHandler = null;
         }
     }
 }

@@ -1,14 +1,11 @@
 // Stand-in for the game engine's API (UnityEngine): Physics raycasts against MeshCollider boxes
 // (the world-space box around the mesh bounds), RaycastHit, Collider, MeshCollider.
-using System;
 
 namespace UnityEngine
 {
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-
-        public Vector3 normal { get; internal set; }
 
         public float distance { get; internal set; }
 
@@ -112,32 +109,10 @@ namespace UnityEngine
                 {
                     best = d;
                     Vector3 point = ray.GetPoint(d);
-                    hitInfo = new RaycastHit { point = point, distance = d, collider = col, normal = Normal(b, point, ray.direction, d) };
+                    hitInfo = new RaycastHit { point = point, distance = d, collider = col };
                 }
             }
             return hitInfo.collider != null;
-        }
-
-        // The outward normal of the box face the point lies on (against the ray when it starts inside).
-        private static Vector3 Normal(Bounds b, Vector3 p, Vector3 direction, float distance)
-        {
-            if (distance <= 0)
-            {
-                return -direction;
-            }
-            Vector3 min = b.min;
-            Vector3 max = b.max;
-            float[] gaps = { Math.Abs(p.x - min.x), Math.Abs(p.x - max.x), Math.Abs(p.y - min.y), Math.Abs(p.y - max.y), Math.Abs(p.z - min.z), Math.Abs(p.z - max.z) };
-            Vector3[] normals = { Vector3.left, Vector3.right, Vector3.down, Vector3.up, Vector3.back, Vector3.forward };
-            int best = 0;
-            for (int i = 1; i < 6; i++)
-            {
-                if (gaps[i] < gaps[best])
-                {
-                    best = i;
-                }
-            }
-            return normals[best];
         }
     }
 }

@@ -98,17 +98,12 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width { get; protected set; }
-
-        public int height { get; protected set; }
     }
 
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
     }
 
@@ -160,19 +155,9 @@ namespace UnityEngine
             colors[property] = value;
         }
 
-        public int GetInt(string property)
-        {
-            return ints.TryGetValue(property, out int i) ? i : 0;
-        }
-
         public void SetInt(string property, int value)
         {
             ints[property] = value;
-        }
-
-        public bool HasProperty(string property)
-        {
-            return colors.ContainsKey(property) || ints.ContainsKey(property);
         }
 
         public bool SetPass(int pass)
@@ -184,8 +169,6 @@ namespace UnityEngine
     public class Mesh : Object
     {
         private Vector3[] points = new Vector3[0];
-
-        public int[] triangles { get; set; } = new int[0];
 
         public Bounds bounds { get; set; }
 
@@ -236,8 +219,6 @@ namespace UnityEngine
         private Material shared;
         [NonSerialized]
         private bool instanced;
-
-        public bool enabled { get; set; } = true;
 
         public Material sharedMaterial
         {
@@ -364,11 +345,6 @@ namespace UnityEngine
 
     public static class GUI
     {
-        public static void Label(Rect position, string text)
-        {
-            Host.GUILabels.Add((position, text));
-        }
-
         public static void Label(Rect position, string text, GUIStyle style)
         {
             Host.GUILabels.Add((position, text));
@@ -394,23 +370,12 @@ namespace UnityEngine.Rendering
 {
     public enum BlendMode
     {
-        Zero = 0,
-        One = 1,
-        DstColor = 2,
-        SrcColor = 3,
-        OneMinusDstColor = 4,
         SrcAlpha = 5,
-        OneMinusSrcColor = 6,
-        DstAlpha = 7,
-        OneMinusDstAlpha = 8,
-        SrcAlphaSaturate = 9,
         OneMinusSrcAlpha = 10
     }
 
     public enum CullMode
     {
-        Off = 0,
-        Front = 1,
-        Back = 2
+        Off = 0
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the game engine's API (UnityEngine): UnityEngine.SceneManagement (SceneManager, Scene,
+// Stand-in for the game engine's API (UnityEngine): UnityEngine.SceneManagement (SceneManager,
 // LoadSceneMode) and AsyncOperation; scene loads happen at the end of the frame through the Host.
 namespace UnityEngine
 {
@@ -20,13 +20,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
-    }
-
-    public struct Scene
-    {
-        public string name { get; internal set; }
+        Single
     }
 
     public static class SceneManager
@@ -46,11 +40,6 @@ namespace UnityEngine.SceneManagement
             AsyncOperation op = new AsyncOperation();
             Host.PendingLoad = new Host.SceneLoad { Name = sceneName, Mode = mode, Operation = op };
             return op;
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return new Scene { name = Host.ActiveSceneName };
         }
     }
 }

@@ -41,12 +41,6 @@ namespace UnityEngine
             set { localScl = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRot.eulerAngles; }
-            set { localRot = Quaternion.Euler(value); }
-        }
-
         public Vector3 position
         {
             get { return parentTransform == null ? localPos : parentTransform.localToWorldMatrix.MultiplyPoint3x4(localPos); }
@@ -57,12 +51,6 @@ namespace UnityEngine
         {
             get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
             set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 lossyScale
@@ -144,27 +132,6 @@ namespace UnityEngine
             return b == 0 ? a : a / b;
         }
 
-        public int GetSiblingIndex()
-        {
-            if (parentTransform != null)
-            {
-                return parentTransform.children.IndexOf(this);
-            }
-            int index = 0;
-            foreach (GameObject go in Host.Scene)
-            {
-                if (go == gameObject)
-                {
-                    return index;
-                }
-                if (go.transform.parentTransform == null)
-                {
-                    index++;
-                }
-            }
-            return 0;
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (parentTransform == null)
@@ -234,11 +201,6 @@ namespace UnityEngine
         public Vector3 TransformPoint(Vector3 p)
         {
             return localToWorldMatrix.MultiplyPoint3x4(p);
-        }
-
-        public Vector3 InverseTransformPoint(Vector3 p)
-        {
-            return worldToLocalMatrix.MultiplyPoint3x4(p);
         }
 
         // A RectTransform that replaces this transform keeps its parent, children and local values.

@@ -60,8 +60,6 @@ namespace UnityEngine.UI
 
         public List<UIVertex> BuiltVertices = new List<UIVertex>();
 
-        public bool raycastTarget { get; set; } = true;
-
         public virtual Color color
         {
             get { return graphicColor; }
@@ -167,8 +165,6 @@ namespace UnityEngine.UI
         public FontStyle fontStyle { get; set; } = FontStyle.Normal;
 
         public HorizontalWrapMode horizontalOverflow { get; set; } = HorizontalWrapMode.Wrap;
-
-        public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
 
         public virtual string text
         {
@@ -292,8 +288,6 @@ namespace UnityEngine.UI
 
         private bool on;
 
-        public Graphic graphic;
-
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn
@@ -388,10 +382,6 @@ namespace UnityEngine.UI
         {
             public string text { get; set; }
 
-            public OptionData()
-            {
-            }
-
             public OptionData(string text)
             {
                 this.text = text;
@@ -408,16 +398,6 @@ namespace UnityEngine.UI
         public Text captionText;
 
         public DropdownEvent onValueChanged = new DropdownEvent();
-
-        public List<OptionData> options
-        {
-            get { return optionList; }
-            set
-            {
-                optionList = value ?? new List<OptionData>();
-                RefreshShownValue();
-            }
-        }
 
         public int value
         {
