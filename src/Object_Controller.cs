@@ -346,8 +346,8 @@ public class Object_Controller : MonoBehaviour {
     }
 
     /// <summary>
-    /// Empties the tooltip and shows the animal's name again, in English for any language other
-    /// than Latin.
+    /// Empties the tooltip and shows the animal's name again, in Latin for Turkish and in English
+    /// otherwise.
     /// </summary>
     public void DeSelectOperations() {
         General_Definitions.Vars.ToolTipText = "";
