@@ -210,6 +210,7 @@ public class Camera_Controller : MonoBehaviour {
             Movement = new Vector3(0f, 0f, MoveDepth);
             // A pinch moves only the main camera, unlike the scroll wheel.
             transform.Translate(Movement, Space.Self);
+            Vars.PinTextsShouldBeReloaded = true;
         }
     }
     
@@ -677,7 +678,7 @@ public class Camera_Controller : MonoBehaviour {
     }
     private IEnumerator MoveSecondCamera(Vector3 SecondCamPosition, Vector3 SecondCamLookAtPos) {
         // The threshold uses the comparison bone's own Level.
-        while (!My_Funcs.IsLT(Vector3.Distance(SecondCamera.transform.position, SecondCamPosition), 0.01f / Vars.DispPart.ComparedBone.Level)) {
+        while (Vars.DispPart.ComparedBone != null && !My_Funcs.IsLT(Vector3.Distance(SecondCamera.transform.position, SecondCamPosition), 0.01f / Vars.DispPart.ComparedBone.Level)) {
             float T = Smoothing * Time.fixedDeltaTime;
             SecondCamera.transform.position = Vector3.Lerp(SecondCamera.transform.position, SecondCamPosition, T);
             SecondCameraPrevFocusPoint = Vector3.Lerp(SecondCameraPrevFocusPoint, SecondCamLookAtPos, T);

@@ -32,8 +32,8 @@ public class Dir_Controller : MonoBehaviour {
     }
 
     void LateUpdate() {
-        // Clicks are ignored while PlayMode is AnimationMode; hovering still lights the button
-        // then.
+        // Clicks are ignored while PlayMode is AnimationMode, and hovering does not light the
+        // button then.
         if (General_Definitions.Vars.PlayMode == General_Definitions.PlayModes.AnimationMode)
             return;
 
@@ -64,7 +64,7 @@ public class Dir_Controller : MonoBehaviour {
     void OnMouseOver() {
         OnObject = true;
 
-        if (General_Definitions.Vars.PlayMode == General_Definitions.PlayModes.AnimationMode && BtnMat != null) {
+        if (General_Definitions.Vars.PlayMode != General_Definitions.PlayModes.AnimationMode && BtnMat != null) {
             BtnMat.SetColor("_EmissionColor", ShineEmColor);
         }
     }
@@ -72,7 +72,7 @@ public class Dir_Controller : MonoBehaviour {
     void OnMouseExit() {
         OnObject = false;
 
-        if (General_Definitions.Vars.PlayMode == General_Definitions.PlayModes.AnimationMode && BtnMat != null) {
+        if (BtnMat != null) {
             BtnMat.SetColor("_EmissionColor", OrigEmColor);
         }
     }

@@ -212,7 +212,7 @@ public class Entrance_Camera_Controller : MonoBehaviour
             if ((TotalDegDiff + DegDiffStep) <= 90)
             {
                 //regarding to direction, buttons will be located one step ahaed or behind
-                if (Funcs.IsPositive(MoveHorizontal) || Funcs.IsPositive(HorizontalHit))
+                if (Funcs.IsPositive(MoveHorizontal) || Funcs.IsZero(MoveHorizontal) && Funcs.IsPositive(HorizontalHit))
                 {
                     LocateButtons(DegDiffStep);
                 }
@@ -228,7 +228,7 @@ public class Entrance_Camera_Controller : MonoBehaviour
             {
                 //if something went wrong and buttons could not be located exactly at the end point, 
                 //this exactness is sorted out by correcting it
-                if (Funcs.IsPositive(MoveHorizontal) || Funcs.IsPositive(HorizontalHit))
+                if (Funcs.IsPositive(MoveHorizontal) || Funcs.IsZero(MoveHorizontal) && Funcs.IsPositive(HorizontalHit))
                 {
                     LocateButtons(90 - TotalDegDiff);
                 }

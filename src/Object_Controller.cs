@@ -316,9 +316,7 @@ public class Object_Controller : MonoBehaviour {
                 textBoxInf.text = General_Definitions.Vars.ToolTipText;
             }
 
-            // This second DoubleClicked call also advances the click counters, so calling it twice
-            // in one frame can change its outcome.
-            if (DoubleClicked() != -1) {
+            if (DoubleClickType != -1) {
                 HideAllBones();
                 DisplaySelectedBones(ThisBone);
 

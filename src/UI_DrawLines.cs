@@ -75,8 +75,8 @@ public class UI_DrawLines : MonoBehaviour
 			if ((PinInf.Added) && (PinInf.ShowLink) && (PinInf.PinPoint != null)) {
 
 				RectTransform PinTextPos;
-				// A Right_Bottom pin uses its right label. Any other value uses the left label.
-				if (PinInf.LocatedPanel == General_Definitions.PinTextLocatedPanel.Right_Bottom)
+				// A Right_Top or Right_Bottom pin uses its right label. Any other value uses the left label.
+				if (PinInf.LocatedPanel == General_Definitions.PinTextLocatedPanel.Right_Top || PinInf.LocatedPanel == General_Definitions.PinTextLocatedPanel.Right_Bottom)
 					PinTextPos = PinInf.RightPinText.GetComponent<RectTransform>();
 				else
 					PinTextPos = PinInf.LeftPinText.GetComponent<RectTransform>();

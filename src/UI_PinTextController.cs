@@ -82,9 +82,11 @@ public class UI_PinTextController : MonoBehaviour
         // index k in its text array, and the layout methods depend on that pairing.
         ClsPinInf[] LeftTopPanelPins = new ClsPinInf[0];
         ClsPinInf[] LeftBottomPanelPins = new ClsPinInf[0];
+        ClsPinInf[] RightTopPanelPins = new ClsPinInf[0];
         ClsPinInf[] RightBottomPanelPins = new ClsPinInf[0];
         GameObject[] LeftTopPanelPinTexts = new GameObject[0];
         GameObject[] LeftBottomPanelPinTexts = new GameObject[0];
+        GameObject[] RightTopPanelPinTexts = new GameObject[0];
         GameObject[] RightBottomPanelPinTexts = new GameObject[0];
 
         // Everything is hidden first, so that only pins that pass the visibility tests below are
@@ -121,6 +123,13 @@ public class UI_PinTextController : MonoBehaviour
                         Funcs.PushBack(ref LeftBottomPanelPins, pin);
                         Funcs.PushBack(ref LeftBottomPanelPinTexts, pin.LeftPinText);
                     }
+                    else if (viewportPosition.y > center.y)
+                    {
+                        pin.LocatedPanel = PinTextLocatedPanel.Right_Top;
+                        pin.RightPinText.SetActive(true);
+                        Funcs.PushBack(ref RightTopPanelPins, pin);
+                        Funcs.PushBack(ref RightTopPanelPinTexts, pin.RightPinText);
+                    }
                     else
                     {
                         pin.LocatedPanel = PinTextLocatedPanel.Right_Bottom;
@@ -136,6 +145,7 @@ public class UI_PinTextController : MonoBehaviour
         // order. Empty arrays are fine, because their loops do not run.
         DetermineLeftTopPanelLayout(ref LeftTopPanelPins, ref LeftTopPanelPinTexts);
         DetermineLeftBottomPanelLayout(ref LeftBottomPanelPins, ref LeftBottomPanelPinTexts);
+        DetermineRightTopPanelLayout(ref RightTopPanelPins, ref RightTopPanelPinTexts);
         DetermineRightBottomPanelLayout(ref RightBottomPanelPins, ref RightBottomPanelPinTexts);
     }
 
@@ -229,6 +239,47 @@ public class UI_PinTextController : MonoBehaviour
             // Sibling indices run in reverse, from Length down to 1, so the first slot, the one
             // nearest the panel's anchor, ends up last in the panel's child order.
             LeftBottomPanelPinTexts[PinIndex].transform.SetSiblingIndex(LeftBottomPanelPins.Length - i);
+        }
+    }
+
+    // The function finds the best (nearest) order of upper right panel and visualizes
+    // its order. So, the lines over 3d model will not cross
+    private void DetermineRightTopPanelLayout(ref ClsPinInf[] RightTopPanelPins, ref GameObject[] RightTopPanelPinTexts)
+    {
+        bool[] PresentPins = new bool[RightTopPanelPins.Length];
+        int[] PinOrders = new int[RightTopPanelPins.Length];
+        Funcs.FillArray(ref PresentPins, false);
+        Funcs.FillArray(ref PinOrders, -1);
+
+        RectTransform rectTransform = PINTextPanel_Right_Top.GetComponent<RectTransform>();
+        Vector3 pos = Camera.main.WorldToScreenPoint(rectTransform.position);
+        for (int i = 0; i < RightTopPanelPins.Length; i++)
+        {
+            int PinIndex = -1;
+            float newX = pos.x;
+            // This panel mirrors the top-left layout: slots go downward from the anchor, and each
+            // one is matched to the pin most nearly above it.
+            float newY = pos.y - (5 + (i * 35 + 15));
+            Vector2 newPos = new Vector2(newX, newY);
+            float mindist = float.MaxValue;
+            for (int k = 0; k < RightTopPanelPins.Length; k++)
+            {
+                if (!PresentPins[k])
+                {
+                    ClsPinInf pin = RightTopPanelPins[k];
+                    Vector3 pin2dPoint = Camera.main.WorldToScreenPoint(pin.WorldPosition);
+                    float dist = Vector2.Angle(new Vector2(pin2dPoint.x, pin2dPoint.y) - newPos, Vector2.up);
+                    if (dist < mindist)
+                    {
+                        mindist = dist;
+                        PinIndex = k;
+                    }
+                }
+            }
+            PresentPins[PinIndex] = true;
+            PinOrders[PinIndex] = i;
+            RightTopPanelPinTexts[PinIndex].transform.SetParent(PINTextPanel_Right_Top.transform, false);
+            RightTopPanelPinTexts[PinIndex].transform.SetSiblingIndex(i);
         }
     }
 

@@ -39,8 +39,8 @@ public class UI_TabController : MonoBehaviour {
     {
         // Both labels are looked up by name on every call. Either one may be absent from the
         // scene, which the null checks below allow for.
-        Text LbInfo = GameObject.Find("TextBoxInf").GetComponent<Text>();
-        Text LbCompBone = GameObject.Find("TextCompBone").GetComponent<Text>();
+        Text LbInfo = GameObject.Find("TextBoxInf")?.GetComponent<Text>();
+        Text LbCompBone = GameObject.Find("TextCompBone")?.GetComponent<Text>();
 
         // In Turkish mode the animal labels show the Latin name. Any language other than the two
         // handled here leaves all labels unchanged.

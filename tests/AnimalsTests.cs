@@ -363,11 +363,19 @@ public class AnimalsTests
     public void A4_ADirectionButtonFliesEveryCameraToThatSide()
     {
         Open();
-        Run("point Direction_Right", "down 0", "up 0");
+        // at rest a hovered button glows (its grey at full brightness) until clicked or left
+        Material button = Obj("Direction_Right").GetComponent<Renderer>().sharedMaterial;
+        Color orig = button.GetColor("_EmissionColor");
+        Run("point Direction_Right");
+        SameColor(Color.white, button.GetColor("_EmissionColor"));
+        Run("down 0");
+        SameColor(orig, button.GetColor("_EmissionColor"));
+        Run("up 0");
         Assert.Equal(LookDirections.Right, Vars.LookDirection);
         Settle();
         RestsOn(Vars.DispPart, Vector3.forward);
         Run("point Direction_Up", "down 0", "up 0");
+        SameColor(orig, button.GetColor("_EmissionColor"));
         Assert.Equal(LookDirections.Top, Vars.LookDirection);
         Settle();
         RestsOn(Vars.DispPart, Vector3.up);
@@ -555,26 +563,32 @@ public class AnimalsTests
             Assert.All(p.Pins.Where(q => q.Added), q => Assert.Equal(turkish ? q.Desc_Latin : q.Desc_Eng,
                 q.LeftPinText.GetComponentInChildren<Text>().text));
         }
+
+        // without the comparison header in the scene the tab texts still change
+        Obj("TextCompBone").SetActive(false);
+        Run("choose DropDownLanguage 1");
+        Assert.Equal("İskelet", tab.ButtonShowTabBoneLabel.text);
+        Assert.Equal(Vars.CurrAnimal.LatineName, Txt("TextBoxInf"));
     }
 
     [Fact]
     public void A11_PinTextsGoToTheirQuadrantLinkedByLines_ClicksActivate_PointHoverShowsTooltip()
     {
         // Seen from the front (+x) the skeleton's placed pins sit: 1 (orbit) up left, 2 (humerus)
-        // down left, 3 and 4 (sternum) right; pin 5 has no place.
+        // down left, 3 (sternum) up right, 4 (sternum) down right; pin 5 has no place.
         Open();
         PinTextsOn();
         UI_PinTextController ptc = One<UI_PinTextController>();
         Dictionary<int, RectTransform> panels = new Dictionary<int, RectTransform>
         {
-            { 1, ptc.PINTextPanel_Left_Top }, { 2, ptc.PINTextPanel_Left_Bottom }, { 3, ptc.PINTextPanel_Right_Bottom }, { 4, ptc.PINTextPanel_Right_Bottom },
+            { 1, ptc.PINTextPanel_Left_Top }, { 2, ptc.PINTextPanel_Left_Bottom }, { 3, ptc.PINTextPanel_Right_Top }, { 4, ptc.PINTextPanel_Right_Bottom },
         };
         ClsPinInf[] pins = Vars.CurrAnimal.Pins;
         Assert.Equal(new[] { 1, 2, 3, 4 }, pins.Where(q => q.ShowLink).Select(q => q.ID));
         foreach (ClsPinInf q in pins.Where(q => q.ShowLink))
         {
             bool right = q.ID > 2;
-            Assert.Equal(q.ID == 1 ? PinTextLocatedPanel.Left_Top : right ? PinTextLocatedPanel.Right_Bottom : PinTextLocatedPanel.Left_Bottom, q.LocatedPanel);
+            Assert.Equal((PinTextLocatedPanel)(q.ID - 1), q.LocatedPanel);
             GameObject text = right ? q.RightPinText : q.LeftPinText;
             Assert.True(text.activeSelf);
             Assert.False((right ? q.LeftPinText : q.RightPinText).activeSelf);
