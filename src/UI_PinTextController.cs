@@ -247,9 +247,7 @@ public class UI_PinTextController : MonoBehaviour
     private void DetermineRightTopPanelLayout(ref ClsPinInf[] RightTopPanelPins, ref GameObject[] RightTopPanelPinTexts)
     {
         bool[] PresentPins = new bool[RightTopPanelPins.Length];
-        int[] PinOrders = new int[RightTopPanelPins.Length];
         Funcs.FillArray(ref PresentPins, false);
-        Funcs.FillArray(ref PinOrders, -1);
 
         RectTransform rectTransform = PINTextPanel_Right_Top.GetComponent<RectTransform>();
         Vector3 pos = Camera.main.WorldToScreenPoint(rectTransform.position);
@@ -277,7 +275,6 @@ public class UI_PinTextController : MonoBehaviour
                 }
             }
             PresentPins[PinIndex] = true;
-            PinOrders[PinIndex] = i;
             RightTopPanelPinTexts[PinIndex].transform.SetParent(PINTextPanel_Right_Top.transform, false);
             RightTopPanelPinTexts[PinIndex].transform.SetSiblingIndex(i);
         }
