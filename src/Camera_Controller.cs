@@ -2,7 +2,6 @@ using System.Collections;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using My_Funcs = General_Definitions.Funcs;
 using General_Definitions;
 
 public class Camera_Controller : MonoBehaviour {
@@ -19,9 +18,9 @@ public class Camera_Controller : MonoBehaviour {
     public Vector3 DirectionsCameraPrevFocusPoint, DirectionsCameraFocusPoint, DirectionsCameraPosition;
     public float MoveHorizontal, MoveVertical, MoveDepth, CtrlCommand, ShiftCommand, MouseMoveHorizontal, MouseMoveVertical;
     public bool LeftClicked = false, RightClicked = false, MiddleButtonClicked = false;
-    private RaycastHit ClosetPointHit1, ClosetPointHit2;
+    private RaycastHit ClosestPointHit1, ClosestPointHit2;
     private float Speed = 5f, Smoothing = 5f, DistToDirCamera = 12;
-    IEnumerator BoneMovementAnimation = null, CompBoneMovementAnimation = null, DirektionsMovementAnimation = null;
+    IEnumerator BoneMovementAnimation = null, CompBoneMovementAnimation = null, DirectionsMovementAnimation = null;
     public GameObject Dir_Right_Text, Dir_Left_Text, Dir_Top_Text, Dir_Bottom_Text, Dir_Front_Text, Dir_Back_Text;
     public GameObject Dir_Right, Dir_Left, Dir_Top, Dir_Bottom, Dir_Front, Dir_Back;
     private GUIStyle MyGUIStyle = null;
@@ -60,13 +59,13 @@ public class Camera_Controller : MonoBehaviour {
 
         // Closest distance the pan may bring the camera to a surface. It shrinks with depth in the
         // tree: Level 1 gives 2, Level 4 gives 0.5, and deeper levels stay at the 0.5 floor.
-        float DeltaList = My_Funcs.MAX(0.5f, 2f / Vars.DispPart.Level);
-        if (!My_Funcs.IsZero(MoveDepth)) {
+        float SurfaceGap = Funcs.MAX(0.5f, 2f / Vars.DispPart.Level);
+        if (!Funcs.IsZero(MoveDepth)) {
             float dist = Vector3.Distance(transform.position, Vars.DispPart.WorldPosition);
             // Zoom limits scale with the bone's radius. With DistanceToTheCenter 2, zooming out
             // stops beyond 8, and zooming in stops once a step would bring the camera inside about
             // 2.2.
-            if (My_Funcs.IsNegative(MoveDepth) && dist > 4f * Vars.DispPart.DistanceToTheCenter || My_Funcs.IsPositive(MoveDepth) && (dist < 1.1 * Vars.DispPart.DistanceToTheCenter + MoveDepth)) {
+            if (Funcs.IsNegative(MoveDepth) && dist > 4f * Vars.DispPart.DistanceToTheCenter || Funcs.IsPositive(MoveDepth) && (dist < 1.1 * Vars.DispPart.DistanceToTheCenter + MoveDepth)) {
                 return;
             }
 
@@ -84,14 +83,13 @@ public class Camera_Controller : MonoBehaviour {
 
         // A nonzero CtrlCommand switches the arrow keys from orbiting to panning, with a much
         // tighter 0.05 surface gap.
-        if (!My_Funcs.IsZero(CtrlCommand)) {
-            DeltaList = 0.05f;
+        if (!Funcs.IsZero(CtrlCommand)) {
+            SurfaceGap = 0.05f;
             // Side raycasts find the nearest collider on each side. A step toward a surface closer
-            // than DeltaList is skipped.
-            bool LeftBoundReached = Physics.Raycast(transform.position, -transform.right, out ClosetPointHit1);
-            bool RightBoundReached = Physics.Raycast(transform.position, +transform.right, out ClosetPointHit2);
-            if (true == (My_Funcs.IsPositive(MoveHorizontal) && LeftBoundReached && ClosetPointHit1.distance < DeltaList || My_Funcs.IsNegative(MoveHorizontal) && RightBoundReached && ClosetPointHit2.distance < DeltaList)) {}
-            else {
+            // than SurfaceGap is skipped.
+            bool LeftBoundReached = Physics.Raycast(transform.position, -transform.right, out ClosestPointHit1);
+            bool RightBoundReached = Physics.Raycast(transform.position, +transform.right, out ClosestPointHit2);
+            if (!(Funcs.IsPositive(MoveHorizontal) && LeftBoundReached && ClosestPointHit1.distance < SurfaceGap || Funcs.IsNegative(MoveHorizontal) && RightBoundReached && ClosestPointHit2.distance < SurfaceGap)) {
                 Movement = new Vector3(-MoveHorizontal * 0.1f, 0f, 0f);
                 CurPosOfCam = transform.position;
                 transform.Translate(Movement, Space.Self);
@@ -102,10 +100,9 @@ public class Camera_Controller : MonoBehaviour {
                 Vars.PinTextsShouldBeReloaded = true;
             }
 
-            bool TopBoundReached = Physics.Raycast(transform.position, -transform.up, out ClosetPointHit1);
-            bool BottomBoundReached = Physics.Raycast(transform.position, +transform.up, out ClosetPointHit2);
-            if (true == (My_Funcs.IsPositive(MoveVertical) && TopBoundReached && ClosetPointHit1.distance < DeltaList || My_Funcs.IsNegative(MoveVertical) && BottomBoundReached && ClosetPointHit2.distance < DeltaList)) {}
-            else {
+            bool TopBoundReached = Physics.Raycast(transform.position, -transform.up, out ClosestPointHit1);
+            bool BottomBoundReached = Physics.Raycast(transform.position, +transform.up, out ClosestPointHit2);
+            if (!(Funcs.IsPositive(MoveVertical) && TopBoundReached && ClosestPointHit1.distance < SurfaceGap || Funcs.IsNegative(MoveVertical) && BottomBoundReached && ClosestPointHit2.distance < SurfaceGap)) {
                 Movement = new Vector3(0f, -MoveVertical * 0.1f, 0f);
                 CurPosOfCam = transform.position;
                 transform.Translate(Movement, Space.Self);
@@ -117,7 +114,7 @@ public class Camera_Controller : MonoBehaviour {
         else {
             // Arrow keys orbit all three cameras together, so the direction marker always matches
             // the main view.
-            if (!My_Funcs.IsZero(MoveHorizontal) || !My_Funcs.IsZero(MoveVertical)) {
+            if (!Funcs.IsZero(MoveHorizontal) || !Funcs.IsZero(MoveVertical)) {
                 transform.RotateAround(CameraFocusPoint, transform.up, -MoveHorizontal * Speed);
                 SecondCamera.transform.RotateAround(SecondCameraFocusPoint, SecondCamera.transform.up, -MoveHorizontal * Speed);
                 DirectionCamera.transform.RotateAround(DirectionsPosition.transform.position, DirectionCamera.transform.up, -MoveHorizontal * Speed);
@@ -139,21 +136,21 @@ public class Camera_Controller : MonoBehaviour {
             
             // The middle button rolls the view around its forward axis, the left button turns it
             // around the up axis, and the right button tilts it around the right axis.
-            if (MiddleButtonClicked && !My_Funcs.IsZero(MouseMoveHorizontal)) {
+            if (MiddleButtonClicked && !Funcs.IsZero(MouseMoveHorizontal)) {
                 transform.RotateAround(CameraFocusPoint, transform.forward, MouseMoveHorizontal * Speed);
                 SecondCamera.transform.RotateAround(SecondCameraFocusPoint, SecondCamera.transform.forward, MouseMoveHorizontal * Speed);
                 DirectionCamera.transform.RotateAround(DirectionsPosition.transform.position, DirectionCamera.transform.forward, MouseMoveHorizontal * Speed);
                 RotateDirectionLabels();
                 Vars.PinTextsShouldBeReloaded = true;
             }
-            else if (LeftClicked && !My_Funcs.IsZero(MouseMoveHorizontal)) {
+            else if (LeftClicked && !Funcs.IsZero(MouseMoveHorizontal)) {
                 transform.RotateAround(CameraFocusPoint, transform.up, MouseMoveHorizontal * Speed);
                 SecondCamera.transform.RotateAround(SecondCameraFocusPoint, SecondCamera.transform.up, MouseMoveHorizontal * Speed);
                 DirectionCamera.transform.RotateAround(DirectionsPosition.transform.position, DirectionCamera.transform.up, MouseMoveHorizontal * Speed);
                 RotateDirectionLabels();
                 Vars.PinTextsShouldBeReloaded = true;
             }
-            else if (RightClicked && !My_Funcs.IsZero(MouseMoveVertical)) {
+            else if (RightClicked && !Funcs.IsZero(MouseMoveVertical)) {
                 transform.RotateAround(CameraFocusPoint, transform.right, -MouseMoveVertical * Speed);
                 SecondCamera.transform.RotateAround(SecondCameraFocusPoint, SecondCamera.transform.right, -MouseMoveVertical * Speed);
                 DirectionCamera.transform.RotateAround(DirectionsPosition.transform.position, DirectionCamera.transform.right, -MouseMoveVertical * Speed);
@@ -204,7 +201,7 @@ public class Camera_Controller : MonoBehaviour {
             
             float dist = Vector3.Distance(transform.position, Vars.DispPart.WorldPosition);
             // These are the same radius-based zoom limits as the scroll wheel uses.
-            if (My_Funcs.IsNegative(MoveDepth) && dist > 4f * Vars.DispPart.DistanceToTheCenter || My_Funcs.IsPositive(MoveDepth) && (dist < 1.1 * Vars.DispPart.DistanceToTheCenter + MoveDepth)) {
+            if (Funcs.IsNegative(MoveDepth) && dist > 4f * Vars.DispPart.DistanceToTheCenter || Funcs.IsPositive(MoveDepth) && (dist < 1.1 * Vars.DispPart.DistanceToTheCenter + MoveDepth)) {
                 return;
             }
             Movement = new Vector3(0f, 0f, MoveDepth);
@@ -245,8 +242,6 @@ public class Camera_Controller : MonoBehaviour {
                     
                     EngLongDesc = RetBone.ENG_DESC
                 };
-                int BoneTypeID = RetBone.BONE_TYPE;
-                
                 BoneData.DistanceToTheCenter = (float)RetBone.MAX_DIST_TO_CENTER;
                 
                 BoneData.Volume = RetBone.BONE_VOLUME;
@@ -263,9 +258,9 @@ public class Camera_Controller : MonoBehaviour {
                 BoneData.BoneMinBound.y = (float)RetBone.BONE_MIN_BOUND_Y;
                 BoneData.BoneMinBound.z = (float)RetBone.BONE_MIN_BOUND_Z;
 
-                // BONE_TYPE 0 marks a group. A group has no scene object of its own and starts
-                // with empty child arrays, which are filled later when the tree is linked.
-                if (BoneTypeID == 0) {
+                // A group has no scene object of its own and starts with empty child arrays,
+                // which are filled later when the tree is linked.
+                if (RetBone.BONE_TYPE == (int)BoneTypes.GroupOfBone) {
                     BoneData.BoneType = BoneTypes.GroupOfBone;
                     BoneData.SubBones = new ClsBoneInf[0];
                     BoneData.NextBones = new ClsBoneInf[0];
@@ -289,7 +284,7 @@ public class Camera_Controller : MonoBehaviour {
                             // The highlight colour keeps the hue and saturation and doubles the
                             // brightness, capped at 0.75. A value of 0.3 becomes 0.6, and 0.5
                             // becomes 0.75.
-                            ColorInHsv.z = (float)My_Funcs.MIN(0.75, ColorInHsv.z*2);
+                            ColorInHsv.z = (float)Funcs.MIN(0.75, ColorInHsv.z*2);
                             BoneData.ShineEmColor = Color.HSVToRGB(ColorInHsv.x, ColorInHsv.y, ColorInHsv.z);
                             
                             
@@ -307,7 +302,7 @@ public class Camera_Controller : MonoBehaviour {
                 
                 // Roots are stored like any other bone. Only the root assignment below depends on
                 // AnimalInScene.
-                My_Funcs.PushBack<ClsBoneInf>(ref BoneArr, BoneData);
+                Funcs.PushBack<ClsBoneInf>(ref BoneArr, BoneData);
                 if (BoneData.ParentCode == "") {
                     if (AnimalInScene) {
                         Vars.CurrAnimal = BoneData;
@@ -428,11 +423,11 @@ public class Camera_Controller : MonoBehaviour {
                 StartCoroutine(BoneMovementAnimation);
 
                 DetermineDirectionCameraPoint();
-                if (DirektionsMovementAnimation != null) {
-                    StopCoroutine(DirektionsMovementAnimation);
+                if (DirectionsMovementAnimation != null) {
+                    StopCoroutine(DirectionsMovementAnimation);
                 }
-                DirektionsMovementAnimation = MoveDirectionsCamera(DirectionsCameraPosition, DirectionsCameraFocusPoint);
-                StartCoroutine(DirektionsMovementAnimation);
+                DirectionsMovementAnimation = MoveDirectionsCamera(DirectionsCameraPosition, DirectionsCameraFocusPoint);
+                StartCoroutine(DirectionsMovementAnimation);
 
                 if (Vars.DispPart.ComparedBone != null) {
                     DetermineCompBonePoints();
@@ -503,7 +498,7 @@ public class Camera_Controller : MonoBehaviour {
                         Pin.WorldPosition = Pin.Position + Vars.CurAnimalGroup.transform.position;
                         Pin.Added = true;
                     }
-                    My_Funcs.PushBack<ClsPinInf>(ref Pin.BoneOwner.Pins, Pin);
+                    Funcs.PushBack<ClsPinInf>(ref Pin.BoneOwner.Pins, Pin);
                 }
             }
         }
@@ -517,7 +512,7 @@ public class Camera_Controller : MonoBehaviour {
         foreach (ClsBoneInf CurrBone in Vars.Bones) {
             if (CurrBone.ParentCode != "") {
                 FindBone(CurrBone.ParentCode, ref CurrBone.Parent, false);
-                My_Funcs.PushBack<ClsBoneInf>(ref CurrBone.Parent.NextBones, CurrBone);
+                Funcs.PushBack<ClsBoneInf>(ref CurrBone.Parent.NextBones, CurrBone);
             }
             else {
                 // The bone with no parent becomes the first displayed part.
@@ -533,7 +528,7 @@ public class Camera_Controller : MonoBehaviour {
                 ClsBoneInf GroupBone = CurrBone;
                 while (GroupBone.Parent != null) {
                     GroupBone = GroupBone.Parent;
-                    My_Funcs.PushBack<ClsBoneInf>(ref GroupBone.SubBones, CurrBone);
+                    Funcs.PushBack<ClsBoneInf>(ref GroupBone.SubBones, CurrBone);
                 }
             }
         }
@@ -552,7 +547,7 @@ public class Camera_Controller : MonoBehaviour {
         foreach (ClsBoneInf CurrBone in Vars.CompBones) {
             if (CurrBone.ParentCode != "") {
                 FindBone(CurrBone.ParentCode, ref CurrBone.Parent, true);
-                My_Funcs.PushBack<ClsBoneInf>(ref CurrBone.Parent.NextBones, CurrBone);
+                Funcs.PushBack<ClsBoneInf>(ref CurrBone.Parent.NextBones, CurrBone);
             }
         }
         
@@ -562,7 +557,7 @@ public class Camera_Controller : MonoBehaviour {
                 ClsBoneInf GroupBone = CurrBone;
                 while (GroupBone.Parent != null) {
                     GroupBone = GroupBone.Parent;
-                    My_Funcs.PushBack<ClsBoneInf>(ref GroupBone.SubBones, CurrBone);
+                    Funcs.PushBack<ClsBoneInf>(ref GroupBone.SubBones, CurrBone);
                 }
             }
         }
@@ -633,22 +628,20 @@ public class Camera_Controller : MonoBehaviour {
     /// Returns the first matching index in Vars.Bones, or -1 when the code is absent.
     /// </summary>
     public int FindIndexOfBone(string BoneCode) {
-        int index = -1;
         int i = 0;
         foreach (ClsBoneInf Bone in Vars.Bones) {
             if (Bone.Code == BoneCode) {
-                index = i;
-                return index;
+                return i;
             }
             i++;
         }
-        return index;
+        return -1;
     }
     private IEnumerator MoveCamera(Vector3 Position, Vector3 LookAtPos) {
         // Each frame covers a fixed fraction of the remaining distance. With Smoothing 5 and
         // fixedDeltaTime 0.02, that is 10 percent. The camera stops once it is within 0.01 divided
         // by Level, so deeper bones settle closer.
-        while (!My_Funcs.IsLT(Vector3.Distance(transform.position, Position), 0.01f / Vars.DispPart.Level)) {
+        while (!Funcs.IsLT(Vector3.Distance(transform.position, Position), 0.01f / Vars.DispPart.Level)) {
             float T = Smoothing * Time.fixedDeltaTime;
             transform.position = Vector3.Lerp(transform.position, Position, T);
             CameraPrevFocusPoint = Vector3.Lerp(CameraPrevFocusPoint, LookAtPos, T);
@@ -678,7 +671,7 @@ public class Camera_Controller : MonoBehaviour {
     }
     private IEnumerator MoveSecondCamera(Vector3 SecondCamPosition, Vector3 SecondCamLookAtPos) {
         // The threshold uses the comparison bone's own Level.
-        while (Vars.DispPart.ComparedBone != null && !My_Funcs.IsLT(Vector3.Distance(SecondCamera.transform.position, SecondCamPosition), 0.01f / Vars.DispPart.ComparedBone.Level)) {
+        while (Vars.DispPart.ComparedBone != null && !Funcs.IsLT(Vector3.Distance(SecondCamera.transform.position, SecondCamPosition), 0.01f / Vars.DispPart.ComparedBone.Level)) {
             float T = Smoothing * Time.fixedDeltaTime;
             SecondCamera.transform.position = Vector3.Lerp(SecondCamera.transform.position, SecondCamPosition, T);
             SecondCameraPrevFocusPoint = Vector3.Lerp(SecondCameraPrevFocusPoint, SecondCamLookAtPos, T);
@@ -702,7 +695,7 @@ public class Camera_Controller : MonoBehaviour {
     private IEnumerator MoveDirectionsCamera(Vector3 DirectionsCamPosition, Vector3 DirectionsCamLookAtPos) {
         // The marker camera uses a fixed 0.01 threshold, since its distance DistToDirCamera does
         // not depend on the bone.
-        while (!My_Funcs.IsLT(Vector3.Distance(DirectionCamera.transform.position, DirectionsCamPosition), 0.01f )) {
+        while (!Funcs.IsLT(Vector3.Distance(DirectionCamera.transform.position, DirectionsCamPosition), 0.01f )) {
             float T = Smoothing * Time.fixedDeltaTime;
             DirectionCamera.transform.position = Vector3.Lerp(DirectionCamera.transform.position, DirectionsCamPosition, T);
             DirectionsCameraPrevFocusPoint = Vector3.Lerp(DirectionsCameraPrevFocusPoint, DirectionsCamLookAtPos, T);
@@ -735,7 +728,7 @@ public class Camera_Controller : MonoBehaviour {
                 AuxDistToCenter = Vars.DispPart.DistanceToTheCenter;
             }
             else{
-                AuxDistToCenter = My_Funcs.MAX(Vars.DispPart.DistanceToTheCenter, Vars.DispPart.ComparedBone.DistanceToTheCenter);
+                AuxDistToCenter = Funcs.MAX(Vars.DispPart.DistanceToTheCenter, Vars.DispPart.ComparedBone.DistanceToTheCenter);
             }
             
             // Forward looks from +x, Backward from -x, Left from -z, Right from +z, Top from +y
@@ -766,7 +759,7 @@ public class Camera_Controller : MonoBehaviour {
         }
     }
     private void DetermineCompBonePoints() {
-        float AuxDistToCenter = My_Funcs.MAX(Vars.DispPart.DistanceToTheCenter, Vars.DispPart.ComparedBone.DistanceToTheCenter);
+        float AuxDistToCenter = Funcs.MAX(Vars.DispPart.DistanceToTheCenter, Vars.DispPart.ComparedBone.DistanceToTheCenter);
         if (Vars.LookDirection == LookDirections.Forward) {
             SecondCameraPosition = Vars.DispPart.ComparedBone.WorldPosition + new Vector3(Vars.DistMult * AuxDistToCenter, 0f, 0f);
         }
