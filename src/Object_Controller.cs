@@ -77,7 +77,7 @@ public class Object_Controller : MonoBehaviour {
             Color.RGBToHSV(OrigEmColor, out HSV.x, out HSV.y, out HSV.z);
             // Brightness is doubled and capped at 0.75, e.g. 0.3 becomes 0.6 while 0.5 stops at
             // 0.75.
-            HSV.z = (float)Funcs.MIN(0.75f, HSV.z * 2);
+            HSV.z = Funcs.MIN(0.75f, HSV.z * 2);
             ShineEmColor = Color.HSVToRGB(HSV.x, HSV.y, HSV.z);
         } else {
             // This path runs only when no main bone matched. ThisBone stays null when neither list
@@ -96,7 +96,7 @@ public class Object_Controller : MonoBehaviour {
                 ThisBone.BoneMat = renderer.sharedMaterial;
                 OrigEmColor = ThisBone.BoneMat.GetColor("_EmissionColor");
                 Color.RGBToHSV(OrigEmColor, out HSV.x, out HSV.y, out HSV.z);
-                HSV.z = (float)Funcs.MIN(0.75f, HSV.z * 2);
+                HSV.z = Funcs.MIN(0.75f, HSV.z * 2);
                 ShineEmColor = Color.HSVToRGB(HSV.x, HSV.y, HSV.z);
             } else
                 Debug.Log("Karşılaştırma kemiği bulunamadı...");

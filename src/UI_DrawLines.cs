@@ -45,11 +45,11 @@ public class UI_DrawLines : MonoBehaviour
 		if (PanelOwner == null)
 			return;
 
-		var PINTexts = GameObject.FindGameObjectsWithTag("PINText(Left)Prefab");
-		var PINTexts1 = GameObject.FindGameObjectsWithTag("PINText(Right)Prefab");
+		var LeftPINTexts = GameObject.FindGameObjectsWithTag("PINText(Left)Prefab");
+		var RightPINTexts = GameObject.FindGameObjectsWithTag("PINText(Right)Prefab");
 
 		// Nothing is drawn when no pin label objects exist.
-		if ((PINTexts.Length + PINTexts1.Length) == 0) {
+		if ((LeftPINTexts.Length + RightPINTexts.Length) == 0) {
 			return;
 		}
 
@@ -68,10 +68,7 @@ public class UI_DrawLines : MonoBehaviour
 		RectTransform MyRect = PanelOwner.GetComponent<RectTransform>();
 		Vector3 PinPointCoordinates;
 
-		General_Definitions.ClsPinInf PinInf;
-
-		foreach (General_Definitions.ClsPinInf Pin in General_Definitions.Vars.DispPart.Pins) {
-			PinInf = Pin;
+		foreach (General_Definitions.ClsPinInf PinInf in General_Definitions.Vars.DispPart.Pins) {
 			if ((PinInf.Added) && (PinInf.ShowLink) && (PinInf.PinPoint != null)) {
 
 				RectTransform PinTextPos;

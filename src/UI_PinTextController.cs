@@ -33,7 +33,7 @@ public class UI_PinTextController : MonoBehaviour
             // Added again.
             if (pin.Added)
             {
-                GameObject CreatedPinPoint = Instantiate(PINPoint) as GameObject;
+                GameObject CreatedPinPoint = Instantiate(PINPoint);
                 CreatedPinPoint.transform.position = pin.WorldPosition;
                 CreatedPinPoint.transform.localScale = Vector3.Scale(CreatedPinPoint.transform.localScale, NewScale);
                 // The names follow the pattern "PinPoint_", "LeftPinTxt_" or "RightPinTxt_" plus
@@ -45,14 +45,14 @@ public class UI_PinTextController : MonoBehaviour
                 CreatedPinPoint.SetActive(false);
                 pin.PinPoint = CreatedPinPoint;
 
-                GameObject CreatedLeftPINText = Instantiate(PINText_Left) as GameObject;
+                GameObject CreatedLeftPINText = Instantiate(PINText_Left);
                 CreatedLeftPINText.name = "LeftPinTxt_" + pin.ID.ToString();
                 CreatedLeftPINText.SetActive(false);
                 pin.LeftPinText = CreatedLeftPINText;
 
                 // Both a left and a right text are created for every pin, because the panel a pin
                 // lands in is only known at layout time and changes as the camera moves.
-                GameObject CreatedRightPINText = Instantiate(PINText_Right) as GameObject;
+                GameObject CreatedRightPINText = Instantiate(PINText_Right);
                 CreatedRightPINText.name = "RightPinTxt_" + pin.ID.ToString();
                 CreatedRightPINText.SetActive(false);
                 pin.RightPinText = CreatedRightPINText;
@@ -156,9 +156,7 @@ public class UI_PinTextController : MonoBehaviour
         // PresentPins marks which pins already have a slot. Each slot takes exactly one unused
         // pin, so PinIndex is always found while the counts match.
         bool[] PresentPins = new bool[LeftTopPanelPins.Length];
-        int[] PinOrders = new int[LeftTopPanelPins.Length];
         Funcs.FillArray(ref PresentPins, false);
-        Funcs.FillArray(ref PinOrders, -1);
 
         RectTransform rectTransform = PINTextPanel_Left_Top.GetComponent<RectTransform>();
         Vector3 pos = Camera.main.WorldToScreenPoint(rectTransform.position);
@@ -170,26 +168,25 @@ public class UI_PinTextController : MonoBehaviour
             // for i=0, 55 for i=1 and 90 for i=2.
             float newY = pos.y - (5 + (i * 35 + 15));
             Vector2 newPos = new Vector2(newX, newY);
-            float mindist = float.MaxValue;
+            float minAngle = float.MaxValue;
             for (int k = 0; k < LeftTopPanelPins.Length; k++)
             {
                 if (!PresentPins[k])
                 {
                     ClsPinInf pin = LeftTopPanelPins[k];
                     Vector3 pin2dPoint = Camera.main.WorldToScreenPoint(pin.WorldPosition);
-                    // Despite the name, "dist" is the angle in degrees between straight up and the
-                    // direction from the slot to the pin. The pin most nearly above the slot wins
-                    // it, which keeps the connecting lines from crossing.
-                    float dist = Vector2.Angle(new Vector2(pin2dPoint.x, pin2dPoint.y) - newPos, Vector2.up);
-                    if (dist < mindist)
+                    // The angle in degrees between straight up and the direction from the slot to
+                    // the pin. The pin most nearly above the slot wins it, which keeps the
+                    // connecting lines from crossing.
+                    float angle = Vector2.Angle(new Vector2(pin2dPoint.x, pin2dPoint.y) - newPos, Vector2.up);
+                    if (angle < minAngle)
                     {
-                        mindist = dist;
+                        minAngle = angle;
                         PinIndex = k;
                     }
                 }
             }
             PresentPins[PinIndex] = true;
-            PinOrders[PinIndex] = i;
             // The false argument keeps the text's local layout when it is reparented under the
             // panel's canvas. The sibling index then gives it its row in the panel.
             LeftTopPanelPinTexts[PinIndex].transform.SetParent(PINTextPanel_Left_Top.transform, false);
@@ -202,9 +199,7 @@ public class UI_PinTextController : MonoBehaviour
     private void DetermineLeftBottomPanelLayout(ref ClsPinInf[] LeftBottomPanelPins, ref GameObject[] LeftBottomPanelPinTexts)
     {
         bool[] PresentPins = new bool[LeftBottomPanelPins.Length];
-        int[] PinOrders = new int[LeftBottomPanelPins.Length];
         Funcs.FillArray(ref PresentPins, false);
-        Funcs.FillArray(ref PinOrders, -1);
 
         RectTransform rectTransform = PINTextPanel_Left_Bottom.GetComponent<RectTransform>();
         Vector3 pos = Camera.main.WorldToScreenPoint(rectTransform.position);
@@ -216,7 +211,7 @@ public class UI_PinTextController : MonoBehaviour
             // pixels, and so on.
             float newY = pos.y + (5 + (i * 35 + 15));
             Vector2 newPos = new Vector2(newX, newY);
-            float mindist = float.MaxValue;
+            float minAngle = float.MaxValue;
             for (int k = 0; k < LeftBottomPanelPins.Length; k++)
             {
                 if (!PresentPins[k])
@@ -225,16 +220,15 @@ public class UI_PinTextController : MonoBehaviour
                     Vector3 pin2dPoint = Camera.main.WorldToScreenPoint(pin.WorldPosition);
                     // Here the angle is measured against straight down, so each slot takes the pin
                     // that lies most nearly below it.
-                    float dist = Vector2.Angle(new Vector2(pin2dPoint.x, pin2dPoint.y) - newPos, -Vector2.up);
-                    if (dist < mindist)
+                    float angle = Vector2.Angle(new Vector2(pin2dPoint.x, pin2dPoint.y) - newPos, -Vector2.up);
+                    if (angle < minAngle)
                     {
-                        mindist = dist;
+                        minAngle = angle;
                         PinIndex = k;
                     }
                 }
             }
             PresentPins[PinIndex] = true;
-            PinOrders[PinIndex] = (LeftBottomPanelPins.Length - i);
             LeftBottomPanelPinTexts[PinIndex].transform.SetParent(PINTextPanel_Left_Bottom.transform, false);
             // Sibling indices run in reverse, from Length down to 1, so the first slot, the one
             // nearest the panel's anchor, ends up last in the panel's child order.
@@ -259,17 +253,17 @@ public class UI_PinTextController : MonoBehaviour
             // one is matched to the pin most nearly above it.
             float newY = pos.y - (5 + (i * 35 + 15));
             Vector2 newPos = new Vector2(newX, newY);
-            float mindist = float.MaxValue;
+            float minAngle = float.MaxValue;
             for (int k = 0; k < RightTopPanelPins.Length; k++)
             {
                 if (!PresentPins[k])
                 {
                     ClsPinInf pin = RightTopPanelPins[k];
                     Vector3 pin2dPoint = Camera.main.WorldToScreenPoint(pin.WorldPosition);
-                    float dist = Vector2.Angle(new Vector2(pin2dPoint.x, pin2dPoint.y) - newPos, Vector2.up);
-                    if (dist < mindist)
+                    float angle = Vector2.Angle(new Vector2(pin2dPoint.x, pin2dPoint.y) - newPos, Vector2.up);
+                    if (angle < minAngle)
                     {
-                        mindist = dist;
+                        minAngle = angle;
                         PinIndex = k;
                     }
                 }
@@ -285,9 +279,7 @@ public class UI_PinTextController : MonoBehaviour
     private void DetermineRightBottomPanelLayout(ref ClsPinInf[] RightBottomPanelPins, ref GameObject[] RightBottomPanelPinTexts)
     {
         bool[] PresentPins = new bool[RightBottomPanelPins.Length];
-        int[] PinOrders = new int[RightBottomPanelPins.Length];
         Funcs.FillArray(ref PresentPins, false);
-        Funcs.FillArray(ref PinOrders, -1);
 
         RectTransform rectTransform = PINTextPanel_Right_Bottom.GetComponent<RectTransform>();
         Vector3 pos = Camera.main.WorldToScreenPoint(rectTransform.position);
@@ -299,23 +291,22 @@ public class UI_PinTextController : MonoBehaviour
             // one is matched to the pin most nearly below it.
             float newY = pos.y + (5 + (i * 35 + 15));
             Vector2 newPos = new Vector2(newX, newY);            
-            float mindist = float.MaxValue;
+            float minAngle = float.MaxValue;
             for (int k = 0; k < RightBottomPanelPins.Length; k++)
             {
                 if (!PresentPins[k])
                 {
                     ClsPinInf pin = RightBottomPanelPins[k];
                     Vector3 pin2dPoint = Camera.main.WorldToScreenPoint(pin.WorldPosition);                    
-                    float dist = Vector2.Angle(new Vector2(pin2dPoint.x, pin2dPoint.y) - newPos, -Vector2.up);
-                    if (dist < mindist)
+                    float angle = Vector2.Angle(new Vector2(pin2dPoint.x, pin2dPoint.y) - newPos, -Vector2.up);
+                    if (angle < minAngle)
                     {
-                        mindist = dist;
+                        minAngle = angle;
                         PinIndex = k;
                     }
                 }
             }
             PresentPins[PinIndex] = true;
-            PinOrders[PinIndex] = (RightBottomPanelPins.Length - i);
             RightBottomPanelPinTexts[PinIndex].transform.SetParent(PINTextPanel_Right_Bottom.transform, false);
             RightBottomPanelPinTexts[PinIndex].transform.SetSiblingIndex(RightBottomPanelPins.Length - i);
         }

@@ -102,11 +102,11 @@ public class UI_TreeViewController : MonoBehaviour
         {
             // The prefab is picked by bone level, so each array needs an entry for every level
             // that occurs.
-            TreeViewItemToggle = Instantiate(BoneGroupButton[CurBone.Level]) as Toggle;
+            TreeViewItemToggle = Instantiate(BoneGroupButton[CurBone.Level]);
         }
         else
         {
-            TreeViewItemToggle = Instantiate(BoneButton[CurBone.Level]) as Toggle;
+            TreeViewItemToggle = Instantiate(BoneButton[CurBone.Level]);
         }
 
         TreeViewItemToggle.name = "Btn_" + CurBone.Code;
@@ -145,11 +145,11 @@ public class UI_TreeViewController : MonoBehaviour
         Toggle TreeViewItemToggle;
         if (CurBone.BoneType == BoneTypes.GroupOfBone)
         {
-            TreeViewItemToggle = Instantiate(BoneGroupButton[CurBone.Level]) as Toggle;
+            TreeViewItemToggle = Instantiate(BoneGroupButton[CurBone.Level]);
         }
         else
         {
-            TreeViewItemToggle = Instantiate(BoneButton[CurBone.Level]) as Toggle;
+            TreeViewItemToggle = Instantiate(BoneButton[CurBone.Level]);
         }
 
         TreeViewItemToggle.name = "Btn_" + CurBone.Code;
