@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The Animals jobs A1-A14 (DESIGN section 7) behind the licence check, driven through the
+// The Animals jobs behind the licence check, driven through the
 // example's commands, then the rules they rest on: zoom limits, the pan's surface gap,
 // navigation between levels, pin panels and occlusion, the tree search and the panel viewports.
 public class AnimalsTests
@@ -202,7 +202,7 @@ public class AnimalsTests
     // ---- the jobs ----
 
     [Fact]
-    public void A1_StartFromTheEntrance_BuildsTreeBoundsComparedBonesPinsTreeViewCamerasAndHeaders()
+    public void StartFromTheEntrance_BuildsTreeBoundsComparedBonesPinsTreeViewCamerasAndHeaders()
     {
         TestScene.BehindCheck("Entrance");
         Run("frames 1", "point Horse", "down 0", "up 0");
@@ -275,7 +275,7 @@ public class AnimalsTests
     }
 
     [Fact]
-    public void A2_TheCameraFliesATenthOfTheWayEachFrameIgnoringInputThenRests()
+    public void TheCameraFliesATenthOfTheWayEachFrameIgnoringInputThenRests()
     {
         Open();
         ClsBoneInf g = Bone("C.1");
@@ -295,7 +295,7 @@ public class AnimalsTests
     }
 
     [Fact]
-    public void A3_ArrowsMouseDragsTouchAndPinchTurnOrMoveTheCameras()
+    public void ArrowsMouseDragsTouchAndPinchTurnOrMoveTheCameras()
     {
         Open();
         Run(Empty());
@@ -360,7 +360,7 @@ public class AnimalsTests
     }
 
     [Fact]
-    public void A4_ADirectionButtonFliesEveryCameraToThatSide()
+    public void ADirectionButtonFliesEveryCameraToThatSide()
     {
         Open();
         // at rest a hovered button glows (its grey at full brightness) until clicked or left
@@ -382,7 +382,7 @@ public class AnimalsTests
     }
 
     [Fact]
-    public void A5_HoverLightsTheGroupAtTheSelectionLevelAndNamesIt_LeavingClears()
+    public void HoverLightsTheGroupAtTheSelectionLevelAndNamesIt_LeavingClears()
     {
         Open();
         ClsBoneInf g = Bone("C.1"), x = Bone("C.1.1");
@@ -408,7 +408,7 @@ public class AnimalsTests
     }
 
     [Fact]
-    public void A6_DoubleClickGoesDownToTheGroupRightDoubleClickUp_SingleSelectionGoesToTheBone()
+    public void DoubleClickGoesDownToTheGroupRightDoubleClickUp_SingleSelectionGoesToTheBone()
     {
         Open();
         ClsBoneInf root = Vars.DispPart, g = Bone("C.1"), x = Bone("C.1.1");
@@ -446,7 +446,7 @@ public class AnimalsTests
     }
 
     [Fact]
-    public void A7_ATreeItemShowsItsPartWithDescriptionsAndTheCameraFliesThere()
+    public void ATreeItemShowsItsPartWithDescriptionsAndTheCameraFliesThere()
     {
         Open();
         ClsBoneInf g = Bone("C.1"), x = Bone("C.1.1");
@@ -466,7 +466,7 @@ public class AnimalsTests
     }
 
     [Fact]
-    public void A8_OptionsTabsPinTextsSelectionTypeAndFontSize()
+    public void OptionsTabsPinTextsSelectionTypeAndFontSize()
     {
         Open();
         UI_TabController tab = One<UI_TabController>();
@@ -508,7 +508,7 @@ public class AnimalsTests
     }
 
     [Fact]
-    public void A9_ShowHideLeftPanelAndComparisonPanel()
+    public void ShowHideLeftPanelAndComparisonPanel()
     {
         Open();
         UI_Controller ui = One<UI_Controller>();
@@ -543,7 +543,7 @@ public class AnimalsTests
     }
 
     [Fact]
-    public void A10_LanguageSwitchRelabelsTreeTabsHeadersDescriptionsAndPins()
+    public void LanguageSwitchRelabelsTreeTabsHeadersDescriptionsAndPins()
     {
         Open();
         ClsBoneInf p = Vars.CurrAnimal;
@@ -572,7 +572,7 @@ public class AnimalsTests
     }
 
     [Fact]
-    public void A11_PinTextsGoToTheirQuadrantLinkedByLines_ClicksActivate_PointHoverShowsTooltip()
+    public void PinTextsGoToTheirQuadrantLinkedByLines_ClicksActivate_PointHoverShowsTooltip()
     {
         // Seen from the front (+x) the skeleton's placed pins sit: 1 (orbit) up left, 2 (humerus)
         // down left, 3 (sternum) up right, 4 (sternum) down right; pin 5 has no place.
@@ -624,7 +624,7 @@ public class AnimalsTests
     }
 
     [Fact]
-    public void A12_AdminPinPanelAddsAndRemovesPins_TheNewPointFollowsTheSurface()
+    public void AdminPinPanelAddsAndRemovesPins_TheNewPointFollowsTheSurface()
     {
         Open(admin: true);
         Assert.True(Obj("PINCanvas").activeSelf);
@@ -682,7 +682,7 @@ public class AnimalsTests
     }
 
     [Fact]
-    public void A13_BackToTheEntranceStaysThere_AdminQuitEndsTheProgram()
+    public void BackToTheEntranceStaysThere_AdminQuitEndsTheProgram()
     {
         TestScene.BehindCheck("Entrance");
         Run("frames 1", "point Horse", "down 0", "up 0", "frames 10");
@@ -701,7 +701,7 @@ public class AnimalsTests
     }
 
     [Fact]
-    public void A14_CompareAndShowHideButtonsShowTooltipsInBothLanguages()
+    public void CompareAndShowHideButtonsShowTooltipsInBothLanguages()
     {
         Open();
         UI_Controller ui = One<UI_Controller>();

@@ -10,7 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The entrance jobs E1-E12 (DESIGN section 7), driven through the example's commands
+// The entrance jobs, driven through the example's commands
 // against the licence stand-in, which refuses everything.
 public class EntranceTests
 {
@@ -80,7 +80,7 @@ public class EntranceTests
     }
 
     [Fact]
-    public void E1_RefusedStartCheckShowsLogInForm()
+    public void RefusedStartCheckShowsLogInForm()
     {
         using (Begin(false))
         {
@@ -99,7 +99,7 @@ public class EntranceTests
     }
 
     [Fact]
-    public void E2_LogInChecksFieldsThenIsRefusedInEitherLanguage()
+    public void LogInChecksFieldsThenIsRefusedInEitherLanguage()
     {
         using (Begin(false))
         {
@@ -115,7 +115,7 @@ public class EntranceTests
     }
 
     [Fact]
-    public void E3_ForgottenPasswordChecksUserNameThenIsRefused()
+    public void ForgottenPasswordChecksUserNameThenIsRefused()
     {
         using (Begin(false))
         {
@@ -132,7 +132,7 @@ public class EntranceTests
     }
 
     [Fact]
-    public void E4_ChangePasswordRulesThenIsRefused()
+    public void ChangePasswordRulesThenIsRefused()
     {
         using (Begin(true))
         {
@@ -164,7 +164,7 @@ public class EntranceTests
     }
 
     [Fact]
-    public void E5_DemoRequestIsRefusedElseEntranceOpens()
+    public void DemoRequestIsRefusedElseEntranceOpens()
     {
         using (Begin(true))
         {
@@ -186,7 +186,7 @@ public class EntranceTests
     }
 
     [Fact]
-    public void E6_LanguageSwitchChangesEveryEntranceText()
+    public void LanguageSwitchChangesEveryEntranceText()
     {
         string v = " (v" + Application.version + ")</size>";
         var texts = new (string Name, string En, string Tr)[]
@@ -226,7 +226,7 @@ public class EntranceTests
     }
 
     [Fact]
-    public void E7_InformationPanelOpensAndCloses()
+    public void InformationPanelOpensAndCloses()
     {
         using (Begin(true))
         {
@@ -251,7 +251,7 @@ public class EntranceTests
     }
 
     [Fact]
-    public void E8_CarouselTurnsByKeysAndMouseDrag()
+    public void CarouselTurnsByKeysAndMouseDrag()
     {
         using (Begin(true))
         {
@@ -281,7 +281,7 @@ public class EntranceTests
     }
 
     [Fact]
-    public void E9_ClickingFrontAnimalLoadsAnimalsWithProgressCtrlClickSetsAdmin()
+    public void ClickingFrontAnimalLoadsAnimalsWithProgressCtrlClickSetsAdmin()
     {
         using (Begin(true))
         {
@@ -311,7 +311,7 @@ public class EntranceTests
     }
 
     [Fact]
-    public void E10_TabMovesFocusBetweenPairsReturnSends()
+    public void TabMovesFocusBetweenPairsReturnSends()
     {
         using (Begin(false))
         {
@@ -334,7 +334,7 @@ public class EntranceTests
     }
 
     [Fact]
-    public void E11_NewVersionButtonOpensTheAddress()
+    public void NewVersionButtonOpensTheAddress()
     {
         using (Begin(true))
         {
@@ -348,7 +348,7 @@ public class EntranceTests
     }
 
     [Fact]
-    public void E12_TitleVertexColoursFollowTheGradient()
+    public void TitleVertexColoursFollowTheGradient()
     {
         using (Begin(true))
         {
