@@ -218,11 +218,10 @@ namespace General_Definitions
             // child and a non-null Pins collection, otherwise this loop throws.
             foreach (var bone in Vars.Bones)
             {
-                RectTransform temp_pinfopanel = bone.TreeViewButton.GetComponent<RectTransform> ();
+                RectTransform TreeViewButtonRect = bone.TreeViewButton.GetComponent<RectTransform> ();
                 // The row height follows the font in the same 2-per-level steps, e.g. 20 + 2*1 =
                 // 22 at level 1, so taller text still fits. The width is kept.
-                Vector2 temp_pinfopanelsize = new Vector2(temp_pinfopanel.sizeDelta.x, DefaultValues.PanelBoneTextHeight + Vars.FontSizeLevel * 2);
-                temp_pinfopanel.sizeDelta = temp_pinfopanelsize;
+                TreeViewButtonRect.sizeDelta = new Vector2(TreeViewButtonRect.sizeDelta.x, DefaultValues.PanelBoneTextHeight + Vars.FontSizeLevel * 2);
                 bone.TreeViewButton.GetComponentInChildren<Text>().fontSize =  DefaultValues.TreeViewButtonFontSize + Vars.FontSizeLevel * 2;
 
               foreach (var pin in bone.Pins)
@@ -276,8 +275,8 @@ namespace General_Definitions
          public Vector3 Position = new Vector3(0,0,0);  //pin positions relative to local animal position
          public Vector3 WorldPosition = new Vector3(0, 0, 0);  //pin position relative to world position
          public GameObject PinPoint = null; // point of the pin in 3d scene
-         public GameObject LeftPinText = null; //label displaying pin type in 3d scene (only located right panel)
-         public GameObject RightPinText = null; //label displaying pin type in 3d scene (only located left  panel)
+         public GameObject LeftPinText = null; //label displaying pin type in 3d scene (only located left panel)
+         public GameObject RightPinText = null; //label displaying pin type in 3d scene (only located right panel)
          public PinTextLocatedPanel LocatedPanel = PinTextLocatedPanel.Nothing; //defines the panel that this pin text located 
          public bool ShowLink = false; //true: Show link
          public string PinPointName = ""; //text of Pin Point gameobject 
