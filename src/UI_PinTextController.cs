@@ -143,24 +143,23 @@ public class UI_PinTextController : MonoBehaviour
         }
         // Each layout method moves its texts under the matching panel and sets their sibling
         // order. Empty arrays are fine, because their loops do not run.
-        DetermineLeftTopPanelLayout(ref LeftTopPanelPins, ref LeftTopPanelPinTexts);
+        DetermineTopPanelLayout(ref LeftTopPanelPins, ref LeftTopPanelPinTexts, PINTextPanel_Left_Top);
         DetermineLeftBottomPanelLayout(ref LeftBottomPanelPins, ref LeftBottomPanelPinTexts);
-        DetermineRightTopPanelLayout(ref RightTopPanelPins, ref RightTopPanelPinTexts);
+        DetermineTopPanelLayout(ref RightTopPanelPins, ref RightTopPanelPinTexts, PINTextPanel_Right_Top);
         DetermineRightBottomPanelLayout(ref RightBottomPanelPins, ref RightBottomPanelPinTexts);
     }
 
-    // The function finds the best (nearest) order of upper left panel and visualizes
-    // its order. So, the lines over 3d model will not cross
-    private void DetermineLeftTopPanelLayout(ref ClsPinInf[] LeftTopPanelPins, ref GameObject[] LeftTopPanelPinTexts)
+    // The function finds the best (nearest) order of an upper panel, left or right, and
+    // visualizes its order. So, the lines over 3d model will not cross
+    private void DetermineTopPanelLayout(ref ClsPinInf[] TopPanelPins, ref GameObject[] TopPanelPinTexts, RectTransform Panel)
     {
         // PresentPins marks which pins already have a slot. Each slot takes exactly one unused
         // pin, so PinIndex is always found while the counts match.
-        bool[] PresentPins = new bool[LeftTopPanelPins.Length];
+        bool[] PresentPins = new bool[TopPanelPins.Length];
         Funcs.FillArray(ref PresentPins, false);
 
-        RectTransform rectTransform = PINTextPanel_Left_Top.GetComponent<RectTransform>();
-        Vector3 pos = Camera.main.WorldToScreenPoint(rectTransform.position);
-        for (int i = 0; i < LeftTopPanelPins.Length; i++)
+        Vector3 pos = Camera.main.WorldToScreenPoint(Panel.position);
+        for (int i = 0; i < TopPanelPins.Length; i++)
         {
             int PinIndex = -1;
             float newX = pos.x;
@@ -169,11 +168,11 @@ public class UI_PinTextController : MonoBehaviour
             float newY = pos.y - (5 + (i * 35 + 15));
             Vector2 newPos = new Vector2(newX, newY);
             float minAngle = float.MaxValue;
-            for (int k = 0; k < LeftTopPanelPins.Length; k++)
+            for (int k = 0; k < TopPanelPins.Length; k++)
             {
                 if (!PresentPins[k])
                 {
-                    ClsPinInf pin = LeftTopPanelPins[k];
+                    ClsPinInf pin = TopPanelPins[k];
                     Vector3 pin2dPoint = Camera.main.WorldToScreenPoint(pin.WorldPosition);
                     // The angle in degrees between straight up and the direction from the slot to
                     // the pin. The pin most nearly above the slot wins it, which keeps the
@@ -189,8 +188,8 @@ public class UI_PinTextController : MonoBehaviour
             PresentPins[PinIndex] = true;
             // The false argument keeps the text's local layout when it is reparented under the
             // panel's canvas. The sibling index then gives it its row in the panel.
-            LeftTopPanelPinTexts[PinIndex].transform.SetParent(PINTextPanel_Left_Top.transform, false);
-            LeftTopPanelPinTexts[PinIndex].transform.SetSiblingIndex(i);
+            TopPanelPinTexts[PinIndex].transform.SetParent(Panel.transform, false);
+            TopPanelPinTexts[PinIndex].transform.SetSiblingIndex(i);
         }
     }
 
@@ -233,44 +232,6 @@ public class UI_PinTextController : MonoBehaviour
             // Sibling indices run in reverse, from Length down to 1, so the first slot, the one
             // nearest the panel's anchor, ends up last in the panel's child order.
             LeftBottomPanelPinTexts[PinIndex].transform.SetSiblingIndex(LeftBottomPanelPins.Length - i);
-        }
-    }
-
-    // The function finds the best (nearest) order of upper right panel and visualizes
-    // its order. So, the lines over 3d model will not cross
-    private void DetermineRightTopPanelLayout(ref ClsPinInf[] RightTopPanelPins, ref GameObject[] RightTopPanelPinTexts)
-    {
-        bool[] PresentPins = new bool[RightTopPanelPins.Length];
-        Funcs.FillArray(ref PresentPins, false);
-
-        RectTransform rectTransform = PINTextPanel_Right_Top.GetComponent<RectTransform>();
-        Vector3 pos = Camera.main.WorldToScreenPoint(rectTransform.position);
-        for (int i = 0; i < RightTopPanelPins.Length; i++)
-        {
-            int PinIndex = -1;
-            float newX = pos.x;
-            // This panel mirrors the top-left layout: slots go downward from the anchor, and each
-            // one is matched to the pin most nearly above it.
-            float newY = pos.y - (5 + (i * 35 + 15));
-            Vector2 newPos = new Vector2(newX, newY);
-            float minAngle = float.MaxValue;
-            for (int k = 0; k < RightTopPanelPins.Length; k++)
-            {
-                if (!PresentPins[k])
-                {
-                    ClsPinInf pin = RightTopPanelPins[k];
-                    Vector3 pin2dPoint = Camera.main.WorldToScreenPoint(pin.WorldPosition);
-                    float angle = Vector2.Angle(new Vector2(pin2dPoint.x, pin2dPoint.y) - newPos, Vector2.up);
-                    if (angle < minAngle)
-                    {
-                        minAngle = angle;
-                        PinIndex = k;
-                    }
-                }
-            }
-            PresentPins[PinIndex] = true;
-            RightTopPanelPinTexts[PinIndex].transform.SetParent(PINTextPanel_Right_Top.transform, false);
-            RightTopPanelPinTexts[PinIndex].transform.SetSiblingIndex(i);
         }
     }
 
